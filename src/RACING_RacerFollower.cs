@@ -1,0 +1,31 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Moves a UI marker each frame from the racer's world z and x, giving a minimap-style position in
+/// the parent's local space.
+/// </summary>
+public class RACING_RacerFollower : MonoBehaviour
+{
+    public Transform RACING_RacerToFollow;
+
+    public void Start ()
+    { 
+        StartCoroutine(UpdateGUI());
+    }
+
+    IEnumerator UpdateGUI()
+    {
+        WaitForEndOfFrame wait = new WaitForEndOfFrame();
+
+        RectTransform canvasRect = transform.root.GetComponent<RectTransform>();
+
+        while (true)
+        {
+            // World z maps to UI x and world x to UI y; the scales and offsets are tuned to this
+            // track's layout.
+            transform.localPosition = new Vector3(RACING_RacerToFollow.position.z * 0.45f + 55, RACING_RacerToFollow.position.x * 0.5f - 20f, 0);
+            yield return wait;
+        }
+    }
+}
