@@ -178,8 +178,10 @@ public class RACING_BettingLogic : MonoBehaviour {
 			// Matched against the camera's racer index, not RACING_RacerBetOn.
 			if(results[i] == RACING_CameraSelector.instance.RACING_RacerIndex)
 			{
-				// Earnings and the win, place and show tallies grow on every call, but the save
-				// and bank payout below happen only once per scene.
+                // Earnings, the win, place and show tallies, the save and the bank payout are
+                // counted once per race, however often CheckResult runs.
+                if (!resultsChecked)
+                {
 				SaveDataManager.instance.racerSaveData[SaveDataManager.instance.currentHorseName].totalEarnings += (int)(payoffAmount* payoutRatios[i]);
 				if(i == 0){
 					SaveDataManager.instance.racerSaveData[SaveDataManager.instance.currentHorseName].wins++;
@@ -188,8 +190,6 @@ public class RACING_BettingLogic : MonoBehaviour {
 				}else if(i == 2){
 					SaveDataManager.instance.racerSaveData[SaveDataManager.instance.currentHorseName].shows++;
 				}
-                if (!resultsChecked)
-                {
 
                     SaveDataManager.instance.SaveHorses();
                     // Bank animates from the saved amount to the amount plus payout, e.g. 1000

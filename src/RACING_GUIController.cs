@@ -197,6 +197,12 @@ public class RACING_GUIController : MonoBehaviour
 
     public void SetCurrentHorseNumber(int whichHorse)
     {
+        if (currentHorseNumber != null)
+        {
+            currentHorseNumber.SetActive(false);
+        }
+        currentHorseNumber = RacerNumbers[whichHorse];
+        currentHorseNumber.SetActive(true);
     }
 
     /// <summary>
@@ -278,7 +284,7 @@ public class RACING_GUIController : MonoBehaviour
                   {"Finishing Prize", (RACING_BettingLogic.instance.payoutRatios[i]* PlayerPrefs.GetInt("TrackPot"))},
                   { "Spin Count", RACING_ReelController.instance.spinCount},
                   { "Boosts Used", RACING_BettingLogic.instance.boostsUsed},
-                  { "Track ID", PlayerPrefs.GetInt("Track Index")}
+                  { "Track ID", PlayerPrefs.GetInt("TrackIndex")}
                 });
             }
         }
@@ -341,6 +347,7 @@ public class RACING_GUIController : MonoBehaviour
 
     public void SetPot(int amount)
     {
+        potText.text = amount.ToString("C0");
     }
 
     public void HardSetBank(int amount)

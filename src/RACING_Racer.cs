@@ -429,6 +429,7 @@ public class RACING_Racer : MonoBehaviour
 
     public void StartParticleCoroutine()
     {
+        StartCoroutine(PositiveFeedbackParticle());
     }
 
     IEnumerator PositiveFeedbackParticle()

@@ -75,6 +75,7 @@ public class RACING_TrackSelect : MonoBehaviour
         // Horse index and name are saved here so the race scene can read them.
         PlayerPrefs.SetInt("HorseIndex", racerSelected.horseSelected);
         PlayerPrefs.SetString("CurrentHorseName", racerSelected.names[racerSelected.horseSelected]);
+        SaveDataManager.instance.SetHorseName(racerSelected.names[racerSelected.horseSelected]);
         Debug.Log("gui " + racerSelected.horseSelected);
 
         // 1x/2x/3x
@@ -291,6 +292,7 @@ public class RACING_TrackSelect : MonoBehaviour
 
     public void Buy()
     {
+        storeController.OpenPanel();
     }
 
     public void GoRace()
