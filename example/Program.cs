@@ -115,7 +115,7 @@ public static class Program
     static string ShowScreen()
     {
         StringWriter o = new StringWriter();
-        o.WriteLine("scene " + Application.loadedLevelName + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + ", camera " + (Camera.main != null ? Camera.main.transform.position.ToString() : "none"));
+        o.WriteLine("scene " + UnityHost.SceneName + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + ", camera " + (Camera.main != null ? Camera.main.transform.position.ToString() : "none"));
         foreach (GameObject root in UnityHost.Roots) Texts(root.transform, "", o);
         return o.ToString();
     }

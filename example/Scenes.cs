@@ -493,7 +493,7 @@ public static class Scenes
             racer.whipButtonText = Label("Whips " + i, rootWhip, "", false);
             racer.racerIndex = i;
             racer.baseSpeed = 20;
-            racer.maxSpeed = 26;
+            racer.maxSpeed = 24;
             racer.speedDecayFactor = 0.02f;
             racer.whipSymbolValueFactor = 1;
             racer.animation = model.AddComponent<Animation>();

@@ -988,7 +988,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(flags))
                 {
-                    if (!(f.IsNotSerialized && t.Assembly == typeof(Object).Assembly))
+                    if (!(f.IsDefined(typeof(NonSerializedAttribute)) && t.Assembly == typeof(Object).Assembly))
                     {
                         f.SetValue(copy, Remap(f.GetValue(source), map));
                     }

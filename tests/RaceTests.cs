@@ -84,6 +84,7 @@ public class RaceTests : Play
             if (i != 2) Assert.InRange(Racer(i).runSpeed, Racer(i).baseSpeed, Racer(i).maxSpeed);
         }
         Assert.InRange(Racer(2).runSpeed, Racer(2).baseSpeed - 0.02f, Racer(2).baseSpeed);
+        Assert.Equal(180f, Racer(2).transform.eulerAngles.y, 0);
         ToResults();
         Assert.Equal(8, RACING_BettingLogic.instance.results.Count);
         Assert.Equal(Racer(5).path.nodes[1].Position, Racer(5).transform.position);
@@ -136,7 +137,7 @@ public class RaceTests : Play
         Transform icon = Object.FindObjectOfType<BonusIconLerp>().transform;
         Until(() => !RACING_ReelController.instance.inRoll, 5);
         Assert.Equal(5, RACING_ReelController.instance.results[0]);
-        Assert.InRange(Racer(2).runSpeed, Racer(2).baseSpeed - 6.1f, Racer(2).baseSpeed - 5.5f);
+        Assert.InRange(Racer(2).runSpeed, 2 * Racer(2).baseSpeed - Racer(2).maxSpeed - 0.1f, 2 * Racer(2).baseSpeed - Racer(2).maxSpeed + 0.5f);
         Wait(0.2f);
         Assert.True(Shown("Spatter 0"));
         Wait(1);
@@ -162,19 +163,27 @@ public class RaceTests : Play
     [Fact]
     public void AWinShowsItsPanelPaysOnceAndKeepsTheRecords()
     {
-        ToRace("B");
+        PlayerPrefs.SetInt("BankAmount", 2000);
+        ToStable();
+        Do("Racer Select LookAtHorse 2");
+        Do("Racer Select BuyHorse");
+        Do("Racer Select LookAtHorse 2");
+        Do("Racer Select SelectTrackB");
+        Do("Racer Select SetJockeyNumber 2");
+        Wait(1.2f);
         Speed(2, 40);
         Until(() => Shown("Win Panel"));
-        Assert.Equal("$2,000", TextOf("Prize"));
-        Assert.Equal("x 2", TextOf("Carrot Replay/Replay Cost"));
+        Assert.Equal("$8,000", TextOf("Prize"));
+        Assert.Equal("x 8", TextOf("Carrot Replay/Replay Cost"));
         Assert.Contains("Track ID: 1", log.ToString());
         ToResults();
-        Assert.Equal("$2,000", TextOf("Bank"));
-        Assert.Equal(2000, PlayerPrefs.GetInt("BankAmount"));
-        Assert.Equal(1, PlayerPrefs.GetInt("SNICKERDOODLEWins"));
-        Assert.Equal(2000, PlayerPrefs.GetInt("SNICKERDOODLETotalEarnings"));
+        Assert.Equal("$8,000", TextOf("Bank"));
+        Assert.Equal(8000, PlayerPrefs.GetInt("BankAmount"));
+        Assert.Equal(1, PlayerPrefs.GetInt("LIGHTNINGWins"));
+        Assert.Equal(8000, PlayerPrefs.GetInt("LIGHTNINGTotalEarnings"));
+        Assert.Equal(0, PlayerPrefs.GetInt("SNICKERDOODLEWins"));
         Assert.True(PlayerPrefs.HasKey("0BestTime"));
-        Assert.Equal("SNICKERDOODLE", TextOf("First"));
+        Assert.Equal("LIGHTNING", TextOf("First"));
         Assert.Equal("1. 3", TextOf("Place 1"));
         Assert.True(Shown("Score Horse"));
         Assert.False(Shown("Win Panel"));

@@ -50,7 +50,8 @@ public class RuleTests : Play
         reels.StartRoll(new[] { 5, 5, 1, 1, 1, 0 });
         Until(() => !reels.inRoll, 5);
         Assert.StartsWith("mud", Get<Image>("Reel 0").sprite.name);
-        Assert.InRange(Racer(2).runSpeed, speed - 6, speed - 5.95f);
+        float mud = Racer(2).maxSpeed - Racer(2).baseSpeed;
+        Assert.InRange(Racer(2).runSpeed, speed - mud, speed - mud + 0.05f);
         Assert.False(Shown("Combo Glow 2"));
 
         Racer(2).StartParticleCoroutine();
@@ -72,7 +73,7 @@ public class RuleTests : Play
         Assert.InRange(racer.runSpeed, racer.maxSpeed - 0.7f, racer.maxSpeed - 0.5f);
         racer.BadRoll();
         racer.BadRoll();
-        Assert.True(racer.runSpeed < racer.baseSpeed - 6);
+        Assert.True(racer.runSpeed < 2 * racer.baseSpeed - racer.maxSpeed);
         racer.GoodRoll(0);
         Assert.Equal(racer.baseSpeed, racer.runSpeed);
         racer.runSpeed = 0;
