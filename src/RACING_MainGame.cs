@@ -216,6 +216,7 @@ public class RACING_MainGame : MonoBehaviour
                 concedeFade.SetTargetText("-" + PlayerPrefs.GetInt("TrackCarrot"));
             else
                 restartFade.SetTargetText("-" + PlayerPrefs.GetInt("TrackCarrot"));
+            (concede ? concedeFade : restartFade).FadeUp();
 
             clickSFX.PlayOneShot(successfulClip);
 

@@ -89,7 +89,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float pitch = 1;
-        public float volume = 1;
 
         // The last clip played, by Play or PlayOneShot, so a host can show what sounded.
         [NonSerialized]

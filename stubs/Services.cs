@@ -3,13 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Text;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
 {
     // Kept in one text file (UNITY_PLAYERPREFS, else playerprefs.txt), one "type key value" line
-    // per key, tab-separated and escaped; read on first use, written on every change.
+    // per key, tab-separated; read on first use, written on every change.
     public static class PlayerPrefs
     {
         static Dictionary<string, (char type, string value)> values;
@@ -33,34 +32,13 @@ namespace UnityEngine
                     {
                         foreach (string line in File.ReadAllLines(path))
                         {
-                            string[] parts = line.Split('\t');
-                            if (parts.Length == 3 && parts[0].Length == 1)
-                            {
-                                values[Unescape(parts[1])] = (parts[0][0], Unescape(parts[2]));
-                            }
+                            string[] parts = line.Split('\t', 3);
+                            values[parts[1]] = (parts[0][0], parts[2]);
                         }
                     }
                 }
                 return values;
             }
-        }
-
-        static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-
-        static string Unescape(string s)
-        {
-            StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                char c = s[i];
-                if (c == '\\' && i + 1 < s.Length)
-                {
-                    c = s[++i];
-                    c = c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c;
-                }
-                sb.Append(c);
-            }
-            return sb.ToString();
         }
 
         static void Set(string key, char type, string value)
@@ -77,42 +55,22 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) => Set(key, 's', value ?? "");
 
-        public static int GetInt(string key) => GetInt(key, 0);
+        public static int GetInt(string key) =>
+            int.TryParse(Get(key, 'i'), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : 0;
 
-        public static int GetInt(string key, int defaultValue) =>
-            int.TryParse(Get(key, 'i'), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : defaultValue;
+        public static float GetFloat(string key) =>
+            float.TryParse(Get(key, 'f'), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : 0;
 
-        public static float GetFloat(string key) => GetFloat(key, 0);
-
-        public static float GetFloat(string key, float defaultValue) =>
-            float.TryParse(Get(key, 'f'), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : defaultValue;
-
-        public static string GetString(string key) => GetString(key, "");
-
-        public static string GetString(string key, string defaultValue) => Get(key, 's') ?? defaultValue;
+        public static string GetString(string key) => Get(key, 's') ?? "";
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
 
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-            {
-                Save();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
-        public static void Save()
+        static void Save()
         {
             List<string> lines = new List<string>();
             foreach (KeyValuePair<string, (char type, string value)> kv in Values)
             {
-                lines.Add(kv.Value.type + "\t" + Escape(kv.Key) + "\t" + Escape(kv.Value.value));
+                lines.Add(kv.Value.type + "\t" + kv.Key + "\t" + kv.Value.value);
             }
             File.WriteAllLines(path, lines);
         }
@@ -185,8 +143,6 @@ namespace UnityEngine
         {
             public bool authenticated { get; set; }
 
-            public string userName => "Local Player";
-
             public void Authenticate(Action<bool> callback)
             {
                 authenticated = true;
@@ -222,8 +178,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-
-        string userName { get; }
 
         void Authenticate(Action<bool> callback);
     }

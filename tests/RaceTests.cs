@@ -66,6 +66,7 @@ public class RaceTests : Play
         Assert.True(Get<AudioSource>("Gunshot SFX").isPlaying);
         Assert.True(RACING_CameraSelector.instance.Racer.All(r => r.path.speed > 0));
         Assert.True(Shown("HUD Markers"));
+        Assert.Equal("call position 0", Get<AudioSource>("Vocals").clip.name);
         Wait(5.5f);
         Assert.Equal(325f, Obj("Stall 0/Door L").transform.eulerAngles.y, 1);
         Wait(3.1f);
@@ -225,6 +226,7 @@ public class RaceTests : Play
         RACING_MainGame first = RACING_MainGame.instance;
         Do("Main Game RestartGame false");
         Assert.Equal("-1", TextOf("Restart Fade"));
+        Assert.True(Get<Text>("Restart Fade").color.a > 0.9f);
         Wait(0.2f);
         Assert.Equal("23", TextOf("Carrots"));
         Wait(1.1f);
@@ -275,8 +277,11 @@ public class RaceTests : Play
         Assert.True(Get<ScaleZoom>("Marker 2").enabled);
         Assert.False(Get<ScaleZoom>("Marker 0").enabled);
         Vector2 before = Get<RectTransform>("Marker 3").anchoredPosition;
+        Vector3 pulse = Obj("Marker 2").transform.localScale, still = Obj("Marker 0").transform.localScale;
         Wait(0.5f);
         Assert.NotEqual(before, Get<RectTransform>("Marker 3").anchoredPosition);
+        Assert.NotEqual(pulse, Obj("Marker 2").transform.localScale);
+        Assert.Equal(still, Obj("Marker 0").transform.localScale);
         Vector3 horse = Racer(3).transform.position;
         Assert.Equal(new Vector3(horse.z * 0.45f + 55, horse.x * 0.5f - 20f, 0), Obj("Minimap 3").transform.localPosition);
         Do("GUI SetWhipCount 7");

@@ -181,7 +181,7 @@ public class StableTests : Play
         Assert.Equal(50, PlayerPrefs.GetInt("Carrots"));
         Assert.Equal("50", TextOf("Top GUI/Carrots"));
         Assert.False(Shown("Free Carrots Button"));
-        Assert.Contains("Free Carrots", log.ToString());
+        Assert.Contains("Notification 'Free Carrots'", log.ToString());
         Assert.Contains("Bonus Carrots {Amount: 25}", log.ToString());
         Wait(1.1f);
         Assert.StartsWith("02:59:5", TextOf("Carrot Timer"));
@@ -212,6 +212,8 @@ public class StableTests : Play
         Do("FUE NextPanel 1");
         Assert.Equal(1, PlayerPrefs.GetInt("OwnHorse0"));
         Assert.True(Shown("Tutorial 1") && !Shown("Tutorial 0"));
+        Do("Racer Select FUERacer");
+        Assert.Equal("SNICKERDOODLE", PlayerPrefs.GetString("CurrentHorseName"));
         Do("FUE NextPanel 4");
         Do("FUE NextPanel 99");
         Assert.False(Shown("Tutorial 4"));
