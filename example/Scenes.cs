@@ -337,7 +337,7 @@ public static class Scenes
         }
         GameObject preRace = Panel("Pre Race Panel", canvas, true);
         GameObject sidePanel = Panel("Side Panel", preRace, true);
-        GameObject hud = Ui("HUD Markers", canvas, false);
+        GameObject hud = Panel("HUD Markers", canvas);
         GameObject minimap = Ui("Minimap", canvas);
 
         GameObject guiObject = Obj("GUI");
