@@ -125,7 +125,7 @@ public static class Program
         if (!t.gameObject.activeSelf) return;
         string path = parentPath + t.name;
         Text text = t.GetComponent<Text>();
-        if (text != null && text.enabled) o.WriteLine(path + ": " + text.text);
+        if (text != null && text.enabled && text.color.a > 0) o.WriteLine(path + ": " + text.text);
         for (int i = 0; i < t.childCount; i++) Texts(t.GetChild(i), path + "/", o);
     }
 
@@ -141,7 +141,7 @@ public static class Program
             foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 object value = f.GetValue(c);
-                if (value is Array array) value = "[" + string.Join(", ", array.Cast<object>()) + "]";
+                if (value is System.Collections.IEnumerable items && !(value is string)) value = "[" + string.Join(", ", items.Cast<object>()) + "]";
                 o.WriteLine("    " + f.Name + " = " + value);
             }
         }

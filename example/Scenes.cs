@@ -496,7 +496,6 @@ public static class Scenes
             racer.maxSpeed = 24;
             racer.speedDecayFactor = 0.02f;
             racer.whipSymbolValueFactor = 1;
-            racer.animation = model.AddComponent<Animation>();
             racer.path = path;
             path.plane = racerObject.transform;
             path.RACING_RacerIndex = i;
