@@ -11,19 +11,25 @@ using Xunit;
 /// Each test starts from a fresh PlayerPrefs file and a fresh engine, loads scenes with the host
 /// example's builders and presses buttons with its commands.
 /// </summary>
-public abstract class Play
+public abstract class Play : IDisposable
 {
     static bool registered;
     protected readonly StringWriter log = new StringWriter();
+    readonly string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".playerprefs");
 
     protected Play()
     {
         CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".playerprefs"));
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefs);
         UnityHost.Reset();
         if (!registered) Scenes.Register();
         registered = true;
         Console.SetError(log);
+    }
+
+    public void Dispose()
+    {
+        File.Delete(prefs);
     }
 
     protected static void Do(string command)
