@@ -96,13 +96,13 @@ public class CameraSelector : MonoBehaviour
             for (int i = 0; i < racers.Length; i++)
             {
                 // The loop does not stop after a switch, so later racers are compared against the
-                // new pick.
+                // new pick; the transition starts from the racer shown before the first switch.
                 if (racerIndex != i)
                 {
                     if (racers[racerIndex].GetComponentInParent<AirplanePath>().Index < racers[i].GetComponentInParent<AirplanePath>().Index ||
                         (racers[racerIndex].GetComponentInParent<AirplanePath>().Index == racers[i].GetComponentInParent<AirplanePath>().Index && racers[racerIndex].GetComponentInParent<AirplanePath>().time < racers[i].GetComponentInParent<AirplanePath>().time))
                     {
-                        lastIndex = racerIndex;
+                        if (!inTransition) lastIndex = racerIndex;
                         racerIndex = i;
                         inTransition = true;
                         transitionProgress = 0;
@@ -152,11 +152,11 @@ public class CameraSelector : MonoBehaviour
                 if (isSimulation && inTransition)
                 {
                     transitionProgress = Time.time - timeSinceLastSwitch;
-                    // x blends with the squared progress and z with linear progress.
+                    // x and z blend with the squared progress, as the aim does.
                     mainCamera.transform.position =
                         new Vector3(Mathf.Lerp(racers[lastIndex].transform.position.x * 0.95f, racers[racerIndex].transform.position.x * .95f, transitionProgress * transitionProgress),
                         Mathf.Abs(Mathf.Sin((Time.time - lastTime) / timeScalar) / 2),
-                        Mathf.Lerp(racers[lastIndex].transform.position.z * .95f + 5, racers[racerIndex].transform.position.z * .95f + 5, transitionProgress));
+                        Mathf.Lerp(racers[lastIndex].transform.position.z * .95f + 5, racers[racerIndex].transform.position.z * .95f + 5, transitionProgress * transitionProgress));
                     if (transitionProgress >= 1)
                         inTransition = false;
                 }
@@ -233,7 +233,8 @@ public class CameraSelector : MonoBehaviour
     }
     public void SetEndCamera()
     {
-        isInTurn = false;
+        // Held like a turn camera, so the follow spot does not overwrite the end view.
+        isInTurn = true;
         StartCoroutine(LerpToNewCameraPosition(endPos, 2));
     }
     public void IncrementActiveCamera()
@@ -248,13 +249,15 @@ public class CameraSelector : MonoBehaviour
     public void SetActiveCamera(int index)
     {
         // No switching during a lead transition or a turn.
-        if (racerIndex < 0 || racerIndex >= racers.Length || racerIndex == index || inTransition || isInTurn)
+        if (index < 0 || index >= racers.Length || racerIndex == index || inTransition || isInTurn)
             return;
 
         if (!isSimulation)
         {
-            // This also ends CameraLookOffset, which Start launched.
+            // This also ends CameraLookOffset, which Start launched, and any intro lerp, whose
+            // end is marked here.
             StopAllCoroutines();
+            cameraStart = false;
             StartCoroutine(LerpToHorseStart(racerIndex, index));
 
         }

@@ -16,12 +16,11 @@ public class LerpCarrot : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The single-argument overload assigns its transform as the start point, keeping the previous
-	/// end.
+	/// The single-argument overload sets the destination, keeping the previous start.
 	/// </summary>
 	public void StartLerp(Transform end)
 	{
-		startPos = end;
+		endPos = end;
 		StartLerp();
 	}
 

@@ -170,8 +170,8 @@ public class RACING_CameraSelector : AK_CameraManager {
 	/// <summary>
 	/// Only in simulation, outside turns and transitions. A racer leads with a higher
 	/// AirplanePath.Index, or the same Index and a higher time. Later racers are compared against
-	/// the updated index, so one pass ends on the furthest racer, and each switch restarts the
-	/// transition from the previous one.
+	/// the updated index, so one pass ends on the furthest racer, and the transition starts from
+	/// the racer shown before the first switch.
 	/// </summary>
 	public void HandleNewLead() {
 		if (isSimulation && !isInTurn && !inTransition) {
@@ -179,7 +179,7 @@ public class RACING_CameraSelector : AK_CameraManager {
 				if (RACING_RacerIndex != a) {
 					if (RACING_Racers[RACING_RacerIndex].GetComponentInParent<AirplanePath>().Index
 						< RACING_Racers[a].GetComponentInParent<AirplanePath>().Index) {
-						lastIndex = RACING_RacerIndex;
+						if (!inTransition) lastIndex = RACING_RacerIndex;
 						RACING_RacerIndex = a;
 						inTransition = true;
 						transitionProgress = 0f;
@@ -189,7 +189,7 @@ public class RACING_CameraSelector : AK_CameraManager {
 						== RACING_Racers[a].GetComponentInParent<AirplanePath>().Index) {
 						if (RACING_Racers[RACING_RacerIndex].GetComponentInParent<AirplanePath>().time
 							< RACING_Racers[a].GetComponentInParent<AirplanePath>().time) {
-							lastIndex = RACING_RacerIndex;
+							if (!inTransition) lastIndex = RACING_RacerIndex;
 							RACING_RacerIndex = a;
 							inTransition = true;
 							transitionProgress = 0f;
@@ -253,7 +253,7 @@ public class RACING_CameraSelector : AK_CameraManager {
 	}
 
 	/// <summary>
-	/// Blends x and z at 95% of the racers' positions; x uses squared progress and z linear. Height
+	/// Blends x and z at 95% of the racers' positions, both with squared progress. Height
 	/// bobs between 0 and 0.5 from |sin|/2.
 	/// </summary>
 	public void HandleRemainingCases() {
@@ -268,7 +268,7 @@ public class RACING_CameraSelector : AK_CameraManager {
 						Mathf.Abs(Mathf.Sin((Time.time-lastTime)/timeScalar)/2f),
 						Mathf.Lerp(RACING_Racers[lastIndex].transform.position.z * .95f + 5f,
 						RACING_Racers[RACING_RacerIndex].transform.position.z * .95f + 5f,
-						transitionProgress)
+						(transitionProgress * transitionProgress))
 						));
 					if (transitionProgress >= 1f) {
 						inTransition = false;
@@ -299,7 +299,7 @@ public class RACING_CameraSelector : AK_CameraManager {
 			mainCamera.transform.LookAt(RACING_Racers[RACING_RacerIndex].transform.position + Vector3.up * 3f);
 			yield return wait;
 		}
-		LerpToNewLocalCameraPosition(cameraOffset[offsetIndex],0);
+		StartCoroutine(LerpToNewLocalCameraPosition(cameraOffset[offsetIndex],0));
 		cameraStart = false;
 		SetFollowing(true);
 		yield return null;
@@ -321,6 +321,7 @@ public class RACING_CameraSelector : AK_CameraManager {
         // String-based StopCoroutine only stops coroutines started by name; EnterBonusCamera
         // starts JumpToBonusCamera by name.
         StopCoroutine("JumpToBonusCamera");
+        inBonus = false;
         // Detaching while keeping the world position lets the turn position be applied in world
         // space.
         mainCamera.transform.SetParent(this.transform, true);
@@ -338,6 +339,7 @@ public class RACING_CameraSelector : AK_CameraManager {
 	/// </summary>
 	public void ExitTurnCamera(int index) {
         StopCoroutine("JumpToBonusCamera");
+        inBonus = false;
         isInTurn = false;
         mainCamera.transform.parent = RACING_Racers[loadedIndex].transform;
         StartCoroutine(LerpToNewLocalCameraPosition(cameraOffset[offsetIndex], 2f));
@@ -393,7 +395,7 @@ public class RACING_CameraSelector : AK_CameraManager {
 	/// the bet through SetHorse(0).
 	/// </summary>
 	public void SetActiveCamera(int index) {
-		if (RACING_RacerIndex < 0 || RACING_RacerIndex >= RACING_Racers.Length 
+		if (index < 0 || index >= RACING_Racers.Length 
 			|| RACING_RacerIndex == index || inTransition || isInTurn || inCrash) {
             return;
         }
@@ -448,6 +450,7 @@ public class RACING_CameraSelector : AK_CameraManager {
         inBonus = true;
         WaitForEndOfFrame wait = new WaitForEndOfFrame();
         if (isInTurn || Time.timeScale < 1f) {
+            inBonus = false;
             yield break;
         }
         float startTime = Time.time;
@@ -461,7 +464,8 @@ public class RACING_CameraSelector : AK_CameraManager {
         if (this.isInTurn || Time.timeScale < 1f)
         {
             Debug.Log("Failed on Second Check: " + isInTurn + " " + Time.timeScale);
-            yield return null;
+            inBonus = false;
+            yield break;
         }
         startTime = Time.time;
         while (Time.time - startTime < 1f) {

@@ -21,7 +21,7 @@ public class RACING_CarrotTimer : MonoBehaviour {
 
     private void Start () {
         if (instance != null) {
-            StopCoroutine(instance.LerpUpdateCarrotAmountText());
+            instance.StopCoroutine("LerpUpdateCarrotAmountText");
         }
         instance = this;
         // Adding the component runs its Awake immediately on an active object, so the instance is
@@ -34,10 +34,11 @@ public class RACING_CarrotTimer : MonoBehaviour {
             carrotButton.SetActive(true);  
         }
         StartCoroutine(EvaluateTimer());
-        carrotButton.SetActive(false);
-        // Seeding the label with the saved total makes the following count animation start and end
+        carrotButton.SetActive(carrotTime.text == "00:00");
+        // Seeding the labels with the saved total makes the following count animation start and end
         // on the same value.
         carrotAmount.text = PlayerPrefs.GetInt("Carrots").ToString();
+        secondaryCarrotAmount.text = carrotAmount.text;
         UpdateCarrotAmountText();
     }
 
@@ -59,6 +60,7 @@ public class RACING_CarrotTimer : MonoBehaviour {
         carrotAmount.text = amount.ToString();
     }
     public void UpdateCarrotAmountText() {
+        StopCoroutine("LerpUpdateCarrotAmountText");
         StartCoroutine("LerpUpdateCarrotAmountText");
     }
 
@@ -82,6 +84,7 @@ public class RACING_CarrotTimer : MonoBehaviour {
             while (startingCarrotAmount < targetAmount) {
                 startingCarrotAmount++;
                 carrotAmount.text = startingCarrotAmount.ToString();
+                secondaryCarrotAmount.text = startingCarrotAmount.ToString();
                 yield return wait;
             }
         }

@@ -53,6 +53,7 @@ public class RACING_Horse : MonoBehaviour
         // Puts the horse back at the start of the first curve segment.
         path.plane.position = AirplanePath.CalculateBezierPoint(0, path.p0, path.p1, path.p2, path.p3);
         StopCoroutine(PeriodicallySpawnHoofprints());
+        StopAllCoroutines();
         // A reset gives 5 whips, while Start gives 10.
         whipCount = 5;
         whipButtonText.text = "WHIPS: " + whipCount;
@@ -77,6 +78,7 @@ public class RACING_Horse : MonoBehaviour
         }
         if (whipCount > 0 && !reelRoot.GetChild(4).GetChild(0).GetComponent<RACING_RollReel>().inRoll)
         {
+            whipCount--;
             float speedChange = Random.Range(bottomDelta, topDelta);
             SetNewSpeed(baseSpeed + speedChange);
 
@@ -86,7 +88,7 @@ public class RACING_Horse : MonoBehaviour
 
             for (int p = 0; p < 5; p++)
             {
-                reelRoot.GetChild(reelNums[p]).GetChild(0).GetComponent<RACING_RollReel>().StartRoll(Random.Range(0, 8));
+                reelRoot.GetChild(p).GetChild(0).GetComponent<RACING_RollReel>().StartRoll(Random.Range(0, 8));
             }
         }
         whipButtonText.text = "WHIPS: " + whipCount;

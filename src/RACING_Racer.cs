@@ -237,8 +237,10 @@ public class RACING_Racer : MonoBehaviour
         path.time = 0;
         path.plane.position = AirplanePath.CalculateBezierPoint(0, path.p0, path.p1, path.p2, path.p3);
 
-        // StopCoroutine with a fresh enumerator does not stop an already running instance.
+        // StopCoroutine with a fresh enumerator does not stop an already running instance, so
+        // every coroutine of the last Go (speed changes, decay) is stopped; Go starts them again.
         StopCoroutine(PeriodicallySpawnHoofprints());
+        StopAllCoroutines();
 
         float offset = Random.Range(0.0f, 1.0f);
 
@@ -325,9 +327,9 @@ public class RACING_Racer : MonoBehaviour
 
     public void BadRoll()
     {
-        // Subtracts the whole base-to-max range, with no lower clamp; SpeedDecay then pulls the
-        // speed back toward base.
-        SetNewSpeed(path.speed + (baseSpeed - maxSpeed));
+        // Subtracts the whole base-to-max range, never below the 30% of base a racer starts
+        // from, so the speed stays positive; SpeedDecay then pulls it back toward base.
+        SetNewSpeed(Mathf.Max(0.3f * baseSpeed, path.speed + (baseSpeed - maxSpeed)));
 
         RACING_ReelController.instance.lastSetValue = runSpeed;
     }

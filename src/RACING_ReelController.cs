@@ -388,9 +388,9 @@ public class RACING_ReelController : MonoBehaviour
             {
                 if (goodRollCount > 0)
                 {
-                    // The boost comes from the roll table row for the symbol that broke the run,
-                    // clamped into table bounds, and the sequence entry at run length minus one.
-                    RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.RACING_RacerIndex].GoodRoll(rollTable[Mathf.Min(rollTable.Length - 1, Mathf.Max(0, results[i] - 1))].sequence[goodRollCount - 1]);
+                    // The boost comes from the roll table row for the matched symbol, clamped
+                    // into table bounds, and the sequence entry at run length minus one.
+                    RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.RACING_RacerIndex].GoodRoll(rollTable[Mathf.Min(rollTable.Length - 1, Mathf.Max(0, results[i - 1] - 1))].sequence[goodRollCount - 1]);
 
                     if (goodRollCount > 2)
                     {
@@ -407,13 +407,14 @@ public class RACING_ReelController : MonoBehaviour
                 sequenceCount[i] = goodRollCount;
             }
 
-            if (goodRollCount > 0)
+            // A run that reaches the last reel is not broken above, so it is boosted here, once.
+            if (goodRollCount > 0 && i == 4)
             {
                 RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.RACING_RacerIndex].GoodRoll(rollTable[Mathf.Min(rollTable.Length - 1, Mathf.Max(0, results[i] - 1))].sequence[goodRollCount - 1]);
             }
             else
             {
-                lastSetValue = RACING_CameraSelector.instance.Racer[0].runSpeed;
+                lastSetValue = RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.RACING_RacerIndex].runSpeed;
             }
         }
 

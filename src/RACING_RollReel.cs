@@ -39,11 +39,11 @@ public class RACING_RollReel : MonoBehaviour
     }
 
     /// <summary>
-    /// Ends the free spin on the next frame check, since rollTime is read live.
+    /// Ends the free spin on the next frame check, leaving rollTime for the next roll.
     /// </summary>
     public void ForceEnd()
     {
-        rollTime = 0;
+        inEnd = true;
     }
 
     public void JumpResult(int outcome)
@@ -85,7 +85,7 @@ public class RACING_RollReel : MonoBehaviour
 
         int ifPositive = Random.Range(0, 3);
 
-        while (Time.time - startTime < rollTime)
+        while (!inEnd && Time.time - startTime < rollTime)
         {
             if (transform.localPosition.y < -150)
             {
@@ -134,6 +134,7 @@ public class RACING_RollReel : MonoBehaviour
 
         finalRoll = false;
         complete = false;
+        rollWell = false;
 
         hitEndOfCoroutine = false;
 
@@ -147,6 +148,7 @@ public class RACING_RollReel : MonoBehaviour
                 finalRoll = true;
                 if (result == -2)
                 {
+                    rollWell = true;
                     gameObject.GetComponent<Image>().sprite = bonusRoll[Random.Range(0, bonusRoll.Length)];
 
                     GameObject newSprite = new GameObject();

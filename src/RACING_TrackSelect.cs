@@ -276,7 +276,7 @@ public class RACING_TrackSelect : MonoBehaviour
 
 
     /// <summary>
-    /// Only the first number is stored, but every press starts GoRace again.
+    /// Only the first number is stored and starts GoRace; later presses do nothing.
     /// </summary>
     public void SetJockeyNumber(int index)
     {
@@ -284,9 +284,8 @@ public class RACING_TrackSelect : MonoBehaviour
         {
             PlayerPrefs.SetInt("JockeyIndex", index);
             numberSelected = true;
+            GoRace();
         }
-
-        GoRace();
 
     }
 

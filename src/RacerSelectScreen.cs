@@ -251,6 +251,7 @@ public class RacerSelectScreen : MonoBehaviour
             if (PlayerPrefs.GetInt("OwnHorse" + i) == 0)
             {
                 buttonHeader[i].sprite = horseLocked;
+                if (i == 2) buttonHeader[i].sprite = emptySprite;
             }
             else
             {

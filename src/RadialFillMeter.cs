@@ -45,6 +45,7 @@ public class RadialFillMeter : MonoBehaviour
 			if(!radialFill.gameObject.active)
 			{
 				yield return wait;
+				continue;
 			}
 			// Refill is added once per frame, so its speed follows the frame rate.
 			fillAmount += refillRate;

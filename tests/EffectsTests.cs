@@ -28,10 +28,13 @@ public class EffectsTests : Play
     public void RaceEffectsFadeLerpRefillAndSpark()
     {
         ToRace();
+        Obj("Snap Back").transform.localRotation = Quaternion.Euler(10, 30, 0);
         Assert.True(Get<AudioSource>("Crowd").isPlaying);
         Wait(1.1f);
         Assert.Equal(Color.clear, Get<Text>("Go Text").color);
         Assert.True(Obj("Snap Back").transform.localPosition.x < 20);
+        Assert.Equal(10, Obj("Snap Back").transform.localRotation.eulerAngles.x, 1);
+        Assert.True(Obj("Snap Back").transform.localRotation.eulerAngles.y > 30);
         Do("Restart Fade SetTargetText -3");
         Do("Restart Fade FadeUp");
         Assert.True(Get<Text>("Restart Fade").color.a > 0.9f);
@@ -64,6 +67,12 @@ public class EffectsTests : Play
         Vector3 start = Obj("Cash Stack 0").transform.position;
         Wait(1);
         Assert.NotEqual(start, Obj("Cash Stack 0").transform.position);
+        GameObject carrot = (GameObject)Object.Instantiate(Obj("Carrot"));
+        Transform target = new GameObject("Target").transform;
+        target.position = new Vector3(300, 300, 0);
+        carrot.GetComponent<LerpCarrot>().StartLerp(target);
+        Wait(0.9f);
+        Assert.True(Vector3.Distance(carrot.transform.position, target.position) < 60);
         Do("Carrot StartLerp");
         Wait(3);
         Assert.Null(Obj("Cash Stack 0"));

@@ -150,12 +150,16 @@ public class RaceTests : Play
     {
         ToRace();
         ToRunning();
+        // A boost while paused has no camera shot and leaves the next one free to play.
+        Do("GUI ShowEndRaceConfirm");
         Do("Horses BoostButton");
+        Do("GUI CloseEndRaceConfirm");
         Assert.InRange(Racer(2).runSpeed, Racer(2).baseSpeed + 4.9f, Racer(2).baseSpeed + 5);
         Assert.NotNull(Obj("Boost Point/Boost FX(Clone)"));
         Assert.Equal("0", TextOf("Boost Pool"));
         Assert.False(Shown("Boost Icon"));
         RACING_CameraSelector cameras = RACING_CameraSelector.instance;
+        Do("Horses BoostButton");
         Until(() => Camera.main.transform.localPosition == cameras.bonusCameraOffset[cameras.offsetIndex], 1.2f);
         Wait(2.6f);
         Assert.Equal(cameras.cameraOffset[cameras.offsetIndex], Camera.main.transform.localPosition);

@@ -54,6 +54,18 @@ public class RuleTests : Play
         Assert.InRange(Racer(2).runSpeed, speed - mud, speed - mud + 0.05f);
         Assert.False(Shown("Combo Glow 2"));
 
+        // A broken run is boosted once, from its own symbol's row; a run to the last reel too.
+        Racer(2).maxSpeed = 100;
+        Racer(2).speedDecayFactor = 0;
+        reels.rollTable[0].sequence = new[] { 9, 9, 9, 9, 9 };
+        speed = Racer(2).runSpeed;
+        reels.StartRoll(new[] { 3, 3, 1, 1, 1, 0 });
+        Until(() => !reels.inRoll, 5);
+        Assert.Equal(speed + 4, Racer(2).runSpeed, 3);
+        reels.StartRoll(new[] { 4, 4, 4, 4, 4, 0 });
+        Until(() => !reels.inRoll, 5);
+        Assert.Equal(speed + 14, Racer(2).runSpeed, 3);
+
         Racer(2).StartParticleCoroutine();
         Assert.True(Racer(2).positiveFeedbackParticle.enableEmission);
         Wait(1.1f);
@@ -74,11 +86,20 @@ public class RuleTests : Play
         racer.BadRoll();
         racer.BadRoll();
         Assert.True(racer.runSpeed < 2 * racer.baseSpeed - racer.maxSpeed);
+        for (int i = 0; i < 4; i++) racer.BadRoll();
+        float slowest = racer.runSpeed;
+        Assert.True(slowest > 0);
+        Wait(0.5f);
+        Assert.True(racer.runSpeed > slowest);
         racer.GoodRoll(0);
         Assert.Equal(racer.baseSpeed, racer.runSpeed);
         racer.runSpeed = 0;
         racer.SetNewSpeed(30);
         Assert.Equal(0, racer.runSpeed);
+
+        Racer(3).ResetPath();
+        Wait(2.5f);
+        Assert.Equal(0, Racer(3).path.speed);
     }
 
     [Fact]
