@@ -498,7 +498,7 @@ public static class Scenes
             racer.whipSymbolValueFactor = 1;
             racer.path = path;
             path.plane = racerObject.transform;
-            path.RACING_RacerIndex = i;
+            path.racerIndex = i;
             path.nodes = Lane(i);
             racerObject.transform.position = path.nodes[0].Position;
             cameras.RACING_Racers[i] = racerObject;

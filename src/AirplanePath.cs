@@ -19,7 +19,7 @@ public class AirplanePath : MonoBehaviour
 
     public Transform plane;
     public PathNode[] nodes;
-    public int RACING_RacerIndex;
+    public int racerIndex;
     public float speed;
     public int Index;
     public float time;
@@ -59,7 +59,7 @@ public class AirplanePath : MonoBehaviour
                 time = 1;
                 finished = true;
                 plane.position = p3;
-                RACING_EventController.instance.FinishEvent(this, RACING_RacerIndex);
+                RACING_EventController.instance.FinishEvent(this, racerIndex);
                 return;
             }
             time -= 1;
@@ -70,11 +70,11 @@ public class AirplanePath : MonoBehaviour
             }
             if (nodes[Index].turnCase >= 0)
             {
-                RACING_EventController.instance.SetTurnEvent(nodes[Index].turnCase, RACING_RacerIndex);
+                RACING_EventController.instance.SetTurnEvent(nodes[Index].turnCase, racerIndex);
             }
             if (nodes[Index].turnExit)
             {
-                RACING_EventController.instance.SetTurnExitEvent(RACING_RacerIndex);
+                RACING_EventController.instance.SetTurnExitEvent(racerIndex);
             }
         }
     }

@@ -71,7 +71,7 @@ public class RACING_BettingLogic : MonoBehaviour {
         reelRoot = GameObject.Find("Canvas").transform.FindChild("Root Whip").transform.FindChild("ReelRoot").gameObject;
 
 
-        RACING_CameraSelector.instance.SetActiveCamera(RACING_CameraSelector.instance.RACING_RacerIndex);
+        RACING_CameraSelector.instance.SetActiveCamera(RACING_CameraSelector.instance.racerIndex);
 
 		RACING_GUIController.instance.HardSetBank(PlayerPrefs.GetInt("BankAmount"));
         boostPool = 1;		
@@ -150,8 +150,8 @@ public class RACING_BettingLogic : MonoBehaviour {
 		boostsUsed++;
 		boostSFX.Play();
 		// New speed is the higher of run and base speed plus 5, e.g. base 10 and run 12 gives 17.
-		RACING_CameraSelector.instance.Racer [RACING_CameraSelector.instance.RACING_RacerIndex].SetNewSpeed(Mathf.Max(RACING_CameraSelector.instance.Racer [RACING_CameraSelector.instance.RACING_RacerIndex].runSpeed,RACING_CameraSelector.instance.Racer [RACING_CameraSelector.instance.RACING_RacerIndex].baseSpeed) + 5.0f);
-		RACING_CameraSelector.instance.Racer [RACING_CameraSelector.instance.RACING_RacerIndex].DoBonusFX ();
+		RACING_CameraSelector.instance.Racer [RACING_CameraSelector.instance.racerIndex].SetNewSpeed(Mathf.Max(RACING_CameraSelector.instance.Racer [RACING_CameraSelector.instance.racerIndex].runSpeed,RACING_CameraSelector.instance.Racer [RACING_CameraSelector.instance.racerIndex].baseSpeed) + 5.0f);
+		RACING_CameraSelector.instance.Racer [RACING_CameraSelector.instance.racerIndex].DoBonusFX ();
 		boostPool = Mathf.Max(boostPool - 1,0);
 
 		if(boostPool == 0){
@@ -176,7 +176,7 @@ public class RACING_BettingLogic : MonoBehaviour {
 
 			PlayerPrefs.SetInt("Result" + (i+1),results[i]);
 			// Matched against the camera's racer index, not RACING_RacerBetOn.
-			if(results[i] == RACING_CameraSelector.instance.RACING_RacerIndex)
+			if(results[i] == RACING_CameraSelector.instance.racerIndex)
 			{
                 // Earnings, the win, place and show tallies, the save and the bank payout are
                 // counted once per race, however often CheckResult runs.
@@ -247,7 +247,7 @@ public class RACING_BettingLogic : MonoBehaviour {
 
 		RACING_EventController.instance.inScore = true;
 
-		RACING_CameraSelector.instance.RACING_Racers[RACING_CameraSelector.instance.RACING_RacerIndex].SetActive(false);
+		RACING_CameraSelector.instance.RACING_Racers[RACING_CameraSelector.instance.racerIndex].SetActive(false);
 		yield return null;
 	}
 

@@ -15,7 +15,7 @@ public class RACING_CameraSelector : AK_CameraManager {
 	public Transform[] cameraPositions;
 	public GameObject[] RACING_Racers;
 
-    public int RACING_RacerIndex = 1;
+    public int racerIndex = 1;
 	public float cameraScalar = 3f;
 	public float timeScalar = 1f;
 	public bool isInTurn = false;
@@ -87,12 +87,12 @@ public class RACING_CameraSelector : AK_CameraManager {
 
 	public void Awake() {
 		_instance = this;
-		// On first run the saved racer choice defaults to 0. RACING_RacerIndex and loadedIndex
+		// On first run the saved racer choice defaults to 0. racerIndex and loadedIndex
 		// both come from this saved value.
 		if (!PlayerPrefs.HasKey("JockeyIndex")) {
 			PlayerPrefs.SetInt("JockeyIndex", 0);
 		}
-		RACING_RacerIndex = PlayerPrefs.GetInt("JockeyIndex");
+		racerIndex = PlayerPrefs.GetInt("JockeyIndex");
         SetActiveCamera(PlayerPrefs.GetInt("JockeyIndex"));
 		loadedIndex = (PlayerPrefs.GetInt("JockeyIndex"));
 	}
@@ -109,12 +109,12 @@ public class RACING_CameraSelector : AK_CameraManager {
         }
         RACING_GUIController.instance.SetCurrentHorseNumber(PlayerPrefs.GetInt("JockeyIndex"));
 		bonusButton.GetComponent<Image>().color = new Color(1,1,1,0.7f);
-        SetCameraTarget(RACING_Racers[RACING_RacerIndex].transform);
+        SetCameraTarget(RACING_Racers[racerIndex].transform);
 		currCamera = mainCamera = Camera.main;
 		// Parenting to the racer makes the cameraOffset entries local to it; every later
 		// localPosition assignment relies on this parent.
-		mainCamera.transform.parent = RACING_Racers[RACING_RacerIndex].transform;
-		mainCamera.transform.LookAt(RACING_Racers[RACING_RacerIndex].transform.position + Vector3.up * 3f);
+		mainCamera.transform.parent = RACING_Racers[racerIndex].transform;
+		mainCamera.transform.LookAt(RACING_Racers[racerIndex].transform.position + Vector3.up * 3f);
 		SetSimulation(false);
         StartCoroutine(CameraLookOffset());
 		SetCameraStart();
@@ -176,21 +176,21 @@ public class RACING_CameraSelector : AK_CameraManager {
 	public void HandleNewLead() {
 		if (isSimulation && !isInTurn && !inTransition) {
 			for (int a = 0; a < RACING_Racers.Length; a++) {
-				if (RACING_RacerIndex != a) {
-					if (RACING_Racers[RACING_RacerIndex].GetComponentInParent<AirplanePath>().Index
+				if (racerIndex != a) {
+					if (RACING_Racers[racerIndex].GetComponentInParent<AirplanePath>().Index
 						< RACING_Racers[a].GetComponentInParent<AirplanePath>().Index) {
-						if (!inTransition) lastIndex = RACING_RacerIndex;
-						RACING_RacerIndex = a;
+						if (!inTransition) lastIndex = racerIndex;
+						racerIndex = a;
 						inTransition = true;
 						transitionProgress = 0f;
 						timeSinceLastSwitch = Time.time;
 					}
-					else if (RACING_Racers[RACING_RacerIndex].GetComponentInParent<AirplanePath>().Index
+					else if (RACING_Racers[racerIndex].GetComponentInParent<AirplanePath>().Index
 						== RACING_Racers[a].GetComponentInParent<AirplanePath>().Index) {
-						if (RACING_Racers[RACING_RacerIndex].GetComponentInParent<AirplanePath>().time
+						if (RACING_Racers[racerIndex].GetComponentInParent<AirplanePath>().time
 							< RACING_Racers[a].GetComponentInParent<AirplanePath>().time) {
-							if (!inTransition) lastIndex = RACING_RacerIndex;
-							RACING_RacerIndex = a;
+							if (!inTransition) lastIndex = racerIndex;
+							racerIndex = a;
 							inTransition = true;
 							transitionProgress = 0f;
 							timeSinceLastSwitch = Time.time;
@@ -209,7 +209,7 @@ public class RACING_CameraSelector : AK_CameraManager {
                 // at 1.
                 mainCamera.transform.LookAt(Vector3.Lerp(
                 	RACING_Racers[lastIndex].transform.position, 
-                	RACING_Racers[RACING_RacerIndex].transform.position, 
+                	RACING_Racers[racerIndex].transform.position, 
                 	(transitionProgress * transitionProgress)) +
                 	Vector3.up * (float)verticalOffset);
                 // Jumps to a random offset at most once per transitionTime seconds, never in a
@@ -263,11 +263,11 @@ public class RACING_CameraSelector : AK_CameraManager {
 					transitionProgress = Time.time - timeSinceLastSwitch;
 					SetCameraPosition(new Vector3(Mathf.Lerp(
 						RACING_Racers[lastIndex].transform.position.x * .95f, 
-						RACING_Racers[RACING_RacerIndex].transform.position.x * .95f, 
+						RACING_Racers[racerIndex].transform.position.x * .95f, 
 						(transitionProgress * transitionProgress)),
 						Mathf.Abs(Mathf.Sin((Time.time-lastTime)/timeScalar)/2f),
 						Mathf.Lerp(RACING_Racers[lastIndex].transform.position.z * .95f + 5f,
-						RACING_Racers[RACING_RacerIndex].transform.position.z * .95f + 5f,
+						RACING_Racers[racerIndex].transform.position.z * .95f + 5f,
 						(transitionProgress * transitionProgress))
 						));
 					if (transitionProgress >= 1f) {
@@ -295,8 +295,8 @@ public class RACING_CameraSelector : AK_CameraManager {
 		cameraStart = true;
 		WaitForEndOfFrame wait = new WaitForEndOfFrame();
 		while (Time.time - startTime < 3f) {
-			SetCameraPosition(Vector3.Lerp(startPos, RACING_Racers[RACING_RacerIndex].transform.position + cameraOffset[offsetIndex], ((Time.time - startTime) / 3f)));
-			mainCamera.transform.LookAt(RACING_Racers[RACING_RacerIndex].transform.position + Vector3.up * 3f);
+			SetCameraPosition(Vector3.Lerp(startPos, RACING_Racers[racerIndex].transform.position + cameraOffset[offsetIndex], ((Time.time - startTime) / 3f)));
+			mainCamera.transform.LookAt(RACING_Racers[racerIndex].transform.position + Vector3.up * 3f);
 			yield return wait;
 		}
 		StartCoroutine(LerpToNewLocalCameraPosition(cameraOffset[offsetIndex],0));
@@ -383,11 +383,11 @@ public class RACING_CameraSelector : AK_CameraManager {
 
 	public void IncrementActiveCamera() {
 		// The bound 7 is fixed and is not taken from RACING_Racers.Length.
-		SetActiveCamera(Mathf.Min(7, RACING_RacerIndex + 1));
+		SetActiveCamera(Mathf.Min(7, racerIndex + 1));
 	}
 
 	public void DecrementActiveCamera() {
-		SetActiveCamera(Mathf.Max(0, RACING_RacerIndex - 1));
+		SetActiveCamera(Mathf.Max(0, racerIndex - 1));
 	}
 
 	/// <summary>
@@ -396,14 +396,14 @@ public class RACING_CameraSelector : AK_CameraManager {
 	/// </summary>
 	public void SetActiveCamera(int index) {
 		if (index < 0 || index >= RACING_Racers.Length 
-			|| RACING_RacerIndex == index || inTransition || isInTurn || inCrash) {
+			|| racerIndex == index || inTransition || isInTurn || inCrash) {
             return;
         }
 		if (!isSimulation) {
-            StartCoroutine(LerpToHorseStart(RACING_RacerIndex, index));
+            StartCoroutine(LerpToHorseStart(racerIndex, index));
         }
 
-		RACING_RacerIndex = index;
+		racerIndex = index;
 		bettingLogic.SetHorse(0);
         RACING_GUIController.instance.SetCurrentHorseNumber(index);
 	}
@@ -415,7 +415,7 @@ public class RACING_CameraSelector : AK_CameraManager {
 
 	public void WhipHorse() {
         if (canWhip) {
-			Racer[RACING_RacerIndex].WhipRacer();
+			Racer[racerIndex].WhipRacer();
         }
     }
 

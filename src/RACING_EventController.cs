@@ -101,7 +101,7 @@ public class RACING_EventController : MonoBehaviour
     public void FinishEvent(AirplanePath path, int index)
     {
         // && binds tighter than ||, so a full results list passes even after raceDone is set.
-        if (RACING_BettingLogic.instance.results.Count == RACING_CameraSelector.instance.Racer.Length || path.RACING_RacerIndex == RACING_CameraSelector.instance.RACING_RacerIndex && !raceDone)
+        if (RACING_BettingLogic.instance.results.Count == RACING_CameraSelector.instance.Racer.Length || path.racerIndex == RACING_CameraSelector.instance.racerIndex && !raceDone)
         {
             airPath = path;
             if(!finalAudioTrigger)
@@ -160,7 +160,7 @@ public class RACING_EventController : MonoBehaviour
     /// </summary>
     public void SetTurnEvent(int turnCase, int index)
     {
-        if (index == RACING_CameraSelector.instance.RACING_RacerIndex && !PlayerPrefs.HasKey("FirstTurn"))
+        if (index == RACING_CameraSelector.instance.racerIndex && !PlayerPrefs.HasKey("FirstTurn"))
         {
             PlayerPrefs.SetInt("FirstTurn", 1);
         }
@@ -176,13 +176,13 @@ public class RACING_EventController : MonoBehaviour
         {
             Debug.Log("Turn Case 3 Event Occurring");
         }
-        if(index == RACING_CameraSelector.instance.RACING_RacerIndex && turnCase == 3)
+        if(index == RACING_CameraSelector.instance.racerIndex && turnCase == 3)
         {
             finalStretch = true;
         }
         // Vocal clip numbers are the turn case plus one, so turn 0 plays clip 1.
         VocalController.instance.PlayVocals(turnCase+1, index);
-        RACING_CameraSelector.instance.SetTurnCamera(turnCase, RACING_CameraSelector.instance.RACING_RacerIndex);
+        RACING_CameraSelector.instance.SetTurnCamera(turnCase, RACING_CameraSelector.instance.racerIndex);
         curTurnCase = turnCase;
     }
 
@@ -195,8 +195,8 @@ public class RACING_EventController : MonoBehaviour
             return;
         }
         // Exit camera ids are offset by two from the turn that was entered.
-        RACING_CameraSelector.instance.SetTurnCamera(curTurnCase + 2, RACING_CameraSelector.instance.RACING_RacerIndex);
-        RACING_CameraSelector.instance.ExitTurnCamera(RACING_CameraSelector.instance.RACING_RacerIndex);
+        RACING_CameraSelector.instance.SetTurnCamera(curTurnCase + 2, RACING_CameraSelector.instance.racerIndex);
+        RACING_CameraSelector.instance.ExitTurnCamera(RACING_CameraSelector.instance.racerIndex);
         if(curTurnCase == 2)
         {
             photoFinishTriggerbox.SetActive(true);
@@ -211,7 +211,7 @@ public class RACING_EventController : MonoBehaviour
     {
         RACING_BettingLogic.instance.results.Add(index);
   
-        if (index == RACING_CameraSelector.instance.RACING_RacerIndex)
+        if (index == RACING_CameraSelector.instance.racerIndex)
         { 
             Debug.Log("Is This Event Happening?");
             RACING_CameraSelector.instance.canWhip = false;
@@ -235,7 +235,7 @@ public class RACING_EventController : MonoBehaviour
         canPhotoFinish = false;
         int highestIndex = index;
         bool containsPlayer = false;
-        if(index == RACING_CameraSelector.instance.RACING_RacerIndex)
+        if(index == RACING_CameraSelector.instance.racerIndex)
         {
             containsPlayer = true;
         }
@@ -250,7 +250,7 @@ public class RACING_EventController : MonoBehaviour
                 {
                     highestIndex = i;
                 }
-                if (i == RACING_CameraSelector.instance.RACING_RacerIndex)
+                if (i == RACING_CameraSelector.instance.racerIndex)
                 {
                     containsPlayer = true;
                 }

@@ -223,7 +223,7 @@ public class RACING_GUIController : MonoBehaviour
             if (i < 3)
             {
                 nameText[i].text = RACING_MainGame.instance.horseNames[RACING_BettingLogic.instance.results[i]];
-                if (RACING_BettingLogic.instance.results[i] == RACING_CameraSelector.instance.RACING_RacerIndex)
+                if (RACING_BettingLogic.instance.results[i] == RACING_CameraSelector.instance.racerIndex)
                 {
                     scoreHorse.SetActive(true);
                     // The saddle is chosen by the jockey index, so saddleMaterials must be at
@@ -273,7 +273,7 @@ public class RACING_GUIController : MonoBehaviour
         // results.
         for (int i = 0; i < RACING_BettingLogic.instance.results.Count; i++)
         {
-            if (RACING_BettingLogic.instance.results[i] == RACING_CameraSelector.instance.RACING_RacerIndex)
+            if (RACING_BettingLogic.instance.results[i] == RACING_CameraSelector.instance.racerIndex)
             {
                 finishingPlace = i + 1;
                 // The prize is the pot times the payout ratio for that place.
@@ -295,14 +295,14 @@ public class RACING_GUIController : MonoBehaviour
         // A win with a streak already at 2 shows the triple panel and resets the streak, so every
         // third straight win gets the triple panel. Reading results[0] to results[2] needs at
         // least three finishers.
-        if(PlayerPrefs.GetInt("Winstreak") == 2 && RACING_BettingLogic.instance.results[0] == RACING_CameraSelector.instance.RACING_RacerIndex)
+        if(PlayerPrefs.GetInt("Winstreak") == 2 && RACING_BettingLogic.instance.results[0] == RACING_CameraSelector.instance.racerIndex)
         {
             postRaceRoot.SetActive(true);
             triplePanel.SetActive(true);
             cashTable.SetActive(true);
             PlayerPrefs.SetInt("Winstreak", 0);
         }
-        else if (RACING_BettingLogic.instance.results[0] == RACING_CameraSelector.instance.RACING_RacerIndex && PlayerPrefs.GetInt("Winstreak") != 2)
+        else if (RACING_BettingLogic.instance.results[0] == RACING_CameraSelector.instance.racerIndex && PlayerPrefs.GetInt("Winstreak") != 2)
         {
             Debug.Log(Time.time + " Win");
             postRaceRoot.SetActive(true);
@@ -310,7 +310,7 @@ public class RACING_GUIController : MonoBehaviour
             cashTable.SetActive(true);
             PlayerPrefs.SetInt("Winstreak", PlayerPrefs.GetInt("Winstreak")+1);
         }
-        else if (RACING_BettingLogic.instance.results[1] == RACING_CameraSelector.instance.RACING_RacerIndex)
+        else if (RACING_BettingLogic.instance.results[1] == RACING_CameraSelector.instance.racerIndex)
         {
             Debug.Log(Time.time + " Place");
             postRaceRoot.SetActive(true);
@@ -318,7 +318,7 @@ public class RACING_GUIController : MonoBehaviour
             cashTable.SetActive(true);
             PlayerPrefs.SetInt("Winstreak", 0);
         }
-        else if (RACING_BettingLogic.instance.results[2] == RACING_CameraSelector.instance.RACING_RacerIndex)
+        else if (RACING_BettingLogic.instance.results[2] == RACING_CameraSelector.instance.racerIndex)
         {
             Debug.Log(Time.time + " Show");
             postRaceRoot.SetActive(true);

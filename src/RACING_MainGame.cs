@@ -62,8 +62,8 @@ public class RACING_MainGame : MonoBehaviour
         if (PlayerPrefs.HasKey("CurrentHorseName"))
         {
             // Overwrites the chosen racer's name slot, so horseNames must be at least as long as
-            // the largest RACING_RacerIndex.
-            horseNames[RACING_CameraSelector.instance.RACING_RacerIndex] = PlayerPrefs.GetString("CurrentHorseName");
+            // the largest racerIndex.
+            horseNames[RACING_CameraSelector.instance.racerIndex] = PlayerPrefs.GetString("CurrentHorseName");
         }
 
         adSRC = gameObject.GetComponent<AudioSource>();

@@ -121,7 +121,7 @@ public class RACING_Racer : MonoBehaviour
 
         //MESH SWAP BETWEEN HORSES.
 
-        if(racerIndex == RACING_CameraSelector.instance.RACING_RacerIndex)
+        if(racerIndex == RACING_CameraSelector.instance.racerIndex)
         {
             // A material is swapped only for the player's horse, and only once a horse name has
             // been saved. HorseIndex must be a valid horseMaterials index.
@@ -479,7 +479,7 @@ public class RACING_Racer : MonoBehaviour
 
     public void SetNewSpeed()
     {
-        if(racerIndex == RACING_CameraSelector.instance.RACING_RacerIndex)
+        if(racerIndex == RACING_CameraSelector.instance.racerIndex)
         {
             return;
         }
@@ -562,7 +562,7 @@ public class RACING_Racer : MonoBehaviour
         jockeyController.SetTrigger("StartRun");
 
         // Only AI racers get random speed changes; the player's speed comes from whips and decay.
-        if(racerIndex != RACING_CameraSelector.instance.RACING_RacerIndex)
+        if(racerIndex != RACING_CameraSelector.instance.racerIndex)
             StartCoroutine(ChangeSpeedAtInterval());
         else
         {

@@ -151,9 +151,9 @@ public class RACING_ReelController : MonoBehaviour
 	/// </summary>
 	public IEnumerator LerpToTargetSliderValue()
 	{
-		// The racer is read once, so a later change of RACING_RacerIndex is not followed by this
+		// The racer is read once, so a later change of racerIndex is not followed by this
 		// loop.
-		racerFollow = RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.RACING_RacerIndex];
+		racerFollow = RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.racerIndex];
 		float minSpeed = racerFollow.baseSpeed;
 		float maxSpeed = racerFollow.maxSpeed;
 
@@ -349,7 +349,7 @@ public class RACING_ReelController : MonoBehaviour
 
         bool canCombo = true;
 
-        float startSpeed = RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.RACING_RacerIndex].runSpeed;
+        float startSpeed = RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.racerIndex].runSpeed;
 
         deltaResult = -1;
 
@@ -358,7 +358,7 @@ public class RACING_ReelController : MonoBehaviour
         {
             RACING_EventController.instance.MudSpatterEvent();
 
-            RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.RACING_RacerIndex].BadRoll();
+            RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.racerIndex].BadRoll();
 
             inRoll = false;
             yield break;
@@ -390,7 +390,7 @@ public class RACING_ReelController : MonoBehaviour
                 {
                     // The boost comes from the roll table row for the matched symbol, clamped
                     // into table bounds, and the sequence entry at run length minus one.
-                    RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.RACING_RacerIndex].GoodRoll(rollTable[Mathf.Min(rollTable.Length - 1, Mathf.Max(0, results[i - 1] - 1))].sequence[goodRollCount - 1]);
+                    RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.racerIndex].GoodRoll(rollTable[Mathf.Min(rollTable.Length - 1, Mathf.Max(0, results[i - 1] - 1))].sequence[goodRollCount - 1]);
 
                     if (goodRollCount > 2)
                     {
@@ -410,11 +410,11 @@ public class RACING_ReelController : MonoBehaviour
             // A run that reaches the last reel is not broken above, so it is boosted here, once.
             if (goodRollCount > 0 && i == 4)
             {
-                RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.RACING_RacerIndex].GoodRoll(rollTable[Mathf.Min(rollTable.Length - 1, Mathf.Max(0, results[i] - 1))].sequence[goodRollCount - 1]);
+                RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.racerIndex].GoodRoll(rollTable[Mathf.Min(rollTable.Length - 1, Mathf.Max(0, results[i] - 1))].sequence[goodRollCount - 1]);
             }
             else
             {
-                lastSetValue = RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.RACING_RacerIndex].runSpeed;
+                lastSetValue = RACING_CameraSelector.instance.Racer[RACING_CameraSelector.instance.racerIndex].runSpeed;
             }
         }
 

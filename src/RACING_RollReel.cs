@@ -95,7 +95,7 @@ public class RACING_RollReel : MonoBehaviour
                 int randomValueOne = Random.Range(0, RACING_CameraSelector.instance.Racer.Length);
                 // The filler sprite skips the player's own racer index; badRoll needs one sprite
                 // per racer.
-                if (randomValueOne == RACING_CameraSelector.instance.RACING_RacerIndex)
+                if (randomValueOne == RACING_CameraSelector.instance.racerIndex)
                 {
                     randomValueOne++;
                     randomValueOne %= RACING_CameraSelector.instance.Racer.Length;
@@ -103,7 +103,7 @@ public class RACING_RollReel : MonoBehaviour
                 childOne.sprite = badRoll[(int)randomValueOne];
 
                 int randomValuetwo = Random.Range(0, RACING_CameraSelector.instance.Racer.Length);
-                if (randomValuetwo == RACING_CameraSelector.instance.RACING_RacerIndex)
+                if (randomValuetwo == RACING_CameraSelector.instance.racerIndex)
                 {
                     randomValuetwo++;
                     randomValuetwo %= RACING_CameraSelector.instance.Racer.Length;

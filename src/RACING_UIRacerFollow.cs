@@ -15,7 +15,7 @@ public class RACING_UIRacerFollow : MonoBehaviour
 	{
 		// Only the label for the racer picked in the camera selector keeps its pulsing ScaleZoom;
 		// the others stay still.
-		if (index != RACING_CameraSelector.instance.RACING_RacerIndex)
+		if (index != RACING_CameraSelector.instance.racerIndex)
 		{
 			gameObject.GetComponent<ScaleZoom> ().enabled = false;
 			gameObject.GetComponent<ScaleZoom> ().StopAllCoroutines ();

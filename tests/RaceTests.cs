@@ -38,17 +38,17 @@ public class RaceTests : Play
         ToRace();
         Assert.True(Shown("Racer Number 2"));
         Do("Horses IncrementActiveCamera");
-        Assert.Equal(3, RACING_CameraSelector.instance.RACING_RacerIndex);
+        Assert.Equal(3, RACING_CameraSelector.instance.racerIndex);
         Assert.True(Shown("Racer Number 3") && !Shown("Racer Number 2"));
         Do("Horses DecrementActiveCamera");
-        Assert.Equal(2, RACING_CameraSelector.instance.RACING_RacerIndex);
+        Assert.Equal(2, RACING_CameraSelector.instance.racerIndex);
         Do("Horses SetActiveCamera 7");
         Do("Horses IncrementActiveCamera");
-        Assert.Equal(7, RACING_CameraSelector.instance.RACING_RacerIndex);
+        Assert.Equal(7, RACING_CameraSelector.instance.racerIndex);
         Do("Horses IncrementHorse");
-        Assert.Equal(1, RACING_CameraSelector.instance.RACING_RacerIndex);
+        Assert.Equal(1, RACING_CameraSelector.instance.racerIndex);
         Do("Horses DecrementHorse");
-        Assert.Equal(0, RACING_CameraSelector.instance.RACING_RacerIndex);
+        Assert.Equal(0, RACING_CameraSelector.instance.racerIndex);
         Assert.True(Shown("Racer Number 0") && Shown("Racer Button 0/Selected 1"));
     }
 

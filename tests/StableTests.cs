@@ -160,7 +160,7 @@ public class StableTests : Play
         Assert.Equal("RacerSelect", UnityHost.SceneName);
         Wait(0.3f);
         Assert.Equal("RaceTrack", UnityHost.SceneName);
-        Assert.Equal(5, RACING_CameraSelector.instance.RACING_RacerIndex);
+        Assert.Equal(5, RACING_CameraSelector.instance.racerIndex);
     }
 
     [Fact]
