@@ -470,7 +470,7 @@ public static class Scenes
         betting.boostFXtransform = boostIcon.transform;
 
         GameObject boostFX = Prefab("Boost FX", g => { g.AddComponent<ParticleSystem>(); g.AddComponent<DestroyAfterDelay>().delay = 2; });
-        cameras.RACING_Racers = new GameObject[8];
+        cameras.racers = new GameObject[8];
         cameras.Racer = new RACING_Racer[8];
         for (int i = 0; i < 8; i++)
         {
@@ -501,7 +501,7 @@ public static class Scenes
             path.racerIndex = i;
             path.nodes = Lane(i);
             racerObject.transform.position = path.nodes[0].Position;
-            cameras.RACING_Racers[i] = racerObject;
+            cameras.racers[i] = racerObject;
             cameras.Racer[i] = racer;
 
             RACING_UIRacerFollow marker = Img("Marker " + i, hud).gameObject.AddComponent<ScaleZoom>().gameObject.AddComponent<RACING_UIRacerFollow>();
@@ -562,7 +562,7 @@ public static class Scenes
         GameObject mainObject = Obj("Main Game");
         RACING_MainGame main = mainObject.AddComponent<RACING_MainGame>();
         Sound(mainObject, "ambient").enabled = false;
-        main.RACING_Racers = horses;
+        main.racers = horses;
         main.guiController = gui;
         main.vocalController = vocals;
         main.horseNames = (string[])Roster.Clone();
@@ -576,7 +576,7 @@ public static class Scenes
         main.restartFade = Fade("Restart Fade", canvas);
         main.carrotLerp = carrot.gameObject;
         gui.mainGame = main;
-        cameras.RACING_MainGame = main;
+        cameras.mainGame = main;
 
         TrackMaker tracks = Obj("Track Maker").AddComponent<TrackMaker>();
         tracks.guiController = gui;
@@ -603,7 +603,7 @@ public static class Scenes
         rail.AddComponent<BoxCollider>().size = new Vector3(1, 4, 30);
         rail.GetComponent<BoxCollider>().isTrigger = true;
         rail.AddComponent<RACING_SparkCollider>().particles = Obj("Sparks", rail).AddComponent<ParticleSystem>();
-        GameObject rubbing = Obj("Rail Rub", cameras.RACING_Racers[0]);
+        GameObject rubbing = Obj("Rail Rub", cameras.racers[0]);
         rubbing.tag = "SparkCollider";
         rubbing.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
         SoundRandomizer crowd = Obj("Crowd").AddComponent<SoundRandomizer>();

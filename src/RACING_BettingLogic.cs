@@ -247,7 +247,7 @@ public class RACING_BettingLogic : MonoBehaviour {
 
 		RACING_EventController.instance.inScore = true;
 
-		RACING_CameraSelector.instance.RACING_Racers[RACING_CameraSelector.instance.racerIndex].SetActive(false);
+		RACING_CameraSelector.instance.racers[RACING_CameraSelector.instance.racerIndex].SetActive(false);
 		yield return null;
 	}
 
@@ -290,7 +290,7 @@ public class RACING_BettingLogic : MonoBehaviour {
 
 
 		// Needs a RACING_CameraSelector on this same object.
-		GameObject payOffObjectLocation = gameObject.GetComponent<RACING_CameraSelector> ().RACING_Racers [RACING_RacerBetOn];
+		GameObject payOffObjectLocation = gameObject.GetComponent<RACING_CameraSelector> ().racers [RACING_RacerBetOn];
 		
 		GameObject newPayoff = Instantiate (payoffValues [payoff],payOffObjectLocation.transform.position,Quaternion.identity) as GameObject;
 		

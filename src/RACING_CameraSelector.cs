@@ -7,13 +7,13 @@ using System.Collections;
 /// last instance to run Awake becomes the static instance.
 /// </summary>
 public class RACING_CameraSelector : AK_CameraManager {
-	public RACING_MainGame RACING_MainGame;
+	public RACING_MainGame mainGame;
 	public RACING_BettingLogic bettingLogic;
     public Vector3 cameraLookOffset = Vector3.up;
     public Vector3 cameraLookOffsetPosition = Vector3.zero;
 	public GameObject bonusButton;
 	public Transform[] cameraPositions;
-	public GameObject[] RACING_Racers;
+	public GameObject[] racers;
 
     public int racerIndex = 1;
 	public float cameraScalar = 3f;
@@ -109,12 +109,12 @@ public class RACING_CameraSelector : AK_CameraManager {
         }
         RACING_GUIController.instance.SetCurrentHorseNumber(PlayerPrefs.GetInt("JockeyIndex"));
 		bonusButton.GetComponent<Image>().color = new Color(1,1,1,0.7f);
-        SetCameraTarget(RACING_Racers[racerIndex].transform);
+        SetCameraTarget(racers[racerIndex].transform);
 		currCamera = mainCamera = Camera.main;
 		// Parenting to the racer makes the cameraOffset entries local to it; every later
 		// localPosition assignment relies on this parent.
-		mainCamera.transform.parent = RACING_Racers[racerIndex].transform;
-		mainCamera.transform.LookAt(RACING_Racers[racerIndex].transform.position + Vector3.up * 3f);
+		mainCamera.transform.parent = racers[racerIndex].transform;
+		mainCamera.transform.LookAt(racers[racerIndex].transform.position + Vector3.up * 3f);
 		SetSimulation(false);
         StartCoroutine(CameraLookOffset());
 		SetCameraStart();
@@ -124,10 +124,10 @@ public class RACING_CameraSelector : AK_CameraManager {
     	// While the opening lerp runs, Update only aims the camera and skips CameraFollow.
     	if (cameraStart) {
 			if (isFollowing) {
-				mainCamera.transform.LookAt(RACING_Racers[loadedIndex].transform.position + cameraLookOffsetPosition);
+				mainCamera.transform.LookAt(racers[loadedIndex].transform.position + cameraLookOffsetPosition);
 			}
             if (finishCameraTurnBehavior) {
-                Vector3 pos = RACING_Racers[loadedIndex].transform.position;
+                Vector3 pos = racers[loadedIndex].transform.position;
                 // The look target starts 5 units behind the racer and closes to 0 over the first
                 // second after finishCameraTurnTime, with z capped at -122. Example: 0.5 s in with
                 // pos.z = -100 gives -102.5, capped to -122.
@@ -175,20 +175,20 @@ public class RACING_CameraSelector : AK_CameraManager {
 	/// </summary>
 	public void HandleNewLead() {
 		if (isSimulation && !isInTurn && !inTransition) {
-			for (int a = 0; a < RACING_Racers.Length; a++) {
+			for (int a = 0; a < racers.Length; a++) {
 				if (racerIndex != a) {
-					if (RACING_Racers[racerIndex].GetComponentInParent<AirplanePath>().Index
-						< RACING_Racers[a].GetComponentInParent<AirplanePath>().Index) {
+					if (racers[racerIndex].GetComponentInParent<AirplanePath>().Index
+						< racers[a].GetComponentInParent<AirplanePath>().Index) {
 						if (!inTransition) lastIndex = racerIndex;
 						racerIndex = a;
 						inTransition = true;
 						transitionProgress = 0f;
 						timeSinceLastSwitch = Time.time;
 					}
-					else if (RACING_Racers[racerIndex].GetComponentInParent<AirplanePath>().Index
-						== RACING_Racers[a].GetComponentInParent<AirplanePath>().Index) {
-						if (RACING_Racers[racerIndex].GetComponentInParent<AirplanePath>().time
-							< RACING_Racers[a].GetComponentInParent<AirplanePath>().time) {
+					else if (racers[racerIndex].GetComponentInParent<AirplanePath>().Index
+						== racers[a].GetComponentInParent<AirplanePath>().Index) {
+						if (racers[racerIndex].GetComponentInParent<AirplanePath>().time
+							< racers[a].GetComponentInParent<AirplanePath>().time) {
 							if (!inTransition) lastIndex = racerIndex;
 							racerIndex = a;
 							inTransition = true;
@@ -208,8 +208,8 @@ public class RACING_CameraSelector : AK_CameraManager {
                 // Squared progress eases in: 0.5 s after the switch the blend is 0.25. Lerp clamps
                 // at 1.
                 mainCamera.transform.LookAt(Vector3.Lerp(
-                	RACING_Racers[lastIndex].transform.position, 
-                	RACING_Racers[racerIndex].transform.position, 
+                	racers[lastIndex].transform.position, 
+                	racers[racerIndex].transform.position, 
                 	(transitionProgress * transitionProgress)) +
                 	Vector3.up * (float)verticalOffset);
                 // Jumps to a random offset at most once per transitionTime seconds, never in a
@@ -217,14 +217,14 @@ public class RACING_CameraSelector : AK_CameraManager {
                 if (!isInTurn && !RACING_EventController.instance.raceDone && Time.time - lastTransition > transitionTime) {
                     offsetIndex = Random.Range(0, cameraOffset.Length);
                     mainCamera.transform.localPosition = cameraOffset[offsetIndex];
-                    mainCamera.transform.LookAt(RACING_Racers[loadedIndex].transform.position + Vector3.up * 3f);
+                    mainCamera.transform.LookAt(racers[loadedIndex].transform.position + Vector3.up * 3f);
                     lastTransition = Time.time;
                 }
                 if (!isInTurn) {
-                    mainCamera.transform.LookAt(RACING_Racers[loadedIndex].transform.position + cameraLookOffsetPosition);
+                    mainCamera.transform.LookAt(racers[loadedIndex].transform.position + cameraLookOffsetPosition);
                 }
                 if (finishCameraTurnBehavior) {
-                    Vector3 pos = RACING_Racers[loadedIndex].transform.position;
+                    Vector3 pos = racers[loadedIndex].transform.position;
                     mainCamera.transform.LookAt(new Vector3(pos.x, pos.y + 3f, Mathf.Min(pos.z, -122.0f)));
                 }
                 // The transition lasts one second of game time.
@@ -235,17 +235,17 @@ public class RACING_CameraSelector : AK_CameraManager {
 
 			}
 			else if (isFollowing || cameraStart || isInTurn) {
-				mainCamera.transform.LookAt(RACING_Racers[loadedIndex].transform.position + Vector3.up * 3f);
+				mainCamera.transform.LookAt(racers[loadedIndex].transform.position + Vector3.up * 3f);
                 if (!isInTurn && !RACING_EventController.instance.raceDone && Time.time - lastTransition > transitionTime) {
                     offsetIndex = Random.Range(0, cameraOffset.Length);
                     mainCamera.transform.localPosition = cameraOffset[offsetIndex];
                     lastTransition = Time.time;
                 }
                 if (!isInTurn) {
-                    mainCamera.transform.LookAt(RACING_Racers[loadedIndex].transform.position + cameraLookOffsetPosition);
+                    mainCamera.transform.LookAt(racers[loadedIndex].transform.position + cameraLookOffsetPosition);
                 }
                 if (finishCameraTurnBehavior) {
-                    Vector3 pos = RACING_Racers[loadedIndex].transform.position;
+                    Vector3 pos = racers[loadedIndex].transform.position;
                     mainCamera.transform.LookAt(new Vector3(pos.x, pos.y + 3f, Mathf.Min(pos.z, -122.0f)));
                 }
 			}
@@ -262,12 +262,12 @@ public class RACING_CameraSelector : AK_CameraManager {
 				if (isSimulation && inTransition) {
 					transitionProgress = Time.time - timeSinceLastSwitch;
 					SetCameraPosition(new Vector3(Mathf.Lerp(
-						RACING_Racers[lastIndex].transform.position.x * .95f, 
-						RACING_Racers[racerIndex].transform.position.x * .95f, 
+						racers[lastIndex].transform.position.x * .95f, 
+						racers[racerIndex].transform.position.x * .95f, 
 						(transitionProgress * transitionProgress)),
 						Mathf.Abs(Mathf.Sin((Time.time-lastTime)/timeScalar)/2f),
-						Mathf.Lerp(RACING_Racers[lastIndex].transform.position.z * .95f + 5f,
-						RACING_Racers[racerIndex].transform.position.z * .95f + 5f,
+						Mathf.Lerp(racers[lastIndex].transform.position.z * .95f + 5f,
+						racers[racerIndex].transform.position.z * .95f + 5f,
 						(transitionProgress * transitionProgress))
 						));
 					if (transitionProgress >= 1f) {
@@ -295,8 +295,8 @@ public class RACING_CameraSelector : AK_CameraManager {
 		cameraStart = true;
 		WaitForEndOfFrame wait = new WaitForEndOfFrame();
 		while (Time.time - startTime < 3f) {
-			SetCameraPosition(Vector3.Lerp(startPos, RACING_Racers[racerIndex].transform.position + cameraOffset[offsetIndex], ((Time.time - startTime) / 3f)));
-			mainCamera.transform.LookAt(RACING_Racers[racerIndex].transform.position + Vector3.up * 3f);
+			SetCameraPosition(Vector3.Lerp(startPos, racers[racerIndex].transform.position + cameraOffset[offsetIndex], ((Time.time - startTime) / 3f)));
+			mainCamera.transform.LookAt(racers[racerIndex].transform.position + Vector3.up * 3f);
 			yield return wait;
 		}
 		StartCoroutine(LerpToNewLocalCameraPosition(cameraOffset[offsetIndex],0));
@@ -341,7 +341,7 @@ public class RACING_CameraSelector : AK_CameraManager {
         StopCoroutine("JumpToBonusCamera");
         inBonus = false;
         isInTurn = false;
-        mainCamera.transform.parent = RACING_Racers[loadedIndex].transform;
+        mainCamera.transform.parent = racers[loadedIndex].transform;
         StartCoroutine(LerpToNewLocalCameraPosition(cameraOffset[offsetIndex], 2f));
 	}
 
@@ -355,7 +355,7 @@ public class RACING_CameraSelector : AK_CameraManager {
 
     public void SetFinishCamera() {
         Debug.Log("Finish Camera Event");
-        RACING_MainGame.FinishRace();
+        mainGame.FinishRace();
         SetFOV(finishFOV);
         Time.timeScale = finishTimeScale;
         mainCamera.transform.parent = this.transform.parent;
@@ -378,11 +378,11 @@ public class RACING_CameraSelector : AK_CameraManager {
         SetCameraRotation(new Vector3(0,270,0));
         StartCoroutine(LerpToScoreCameraPosition(2f));
         RACING_GUIController.instance.DeactivatePostRace();
-        RACING_Racers[0].gameObject.SetActive(false);
+        racers[0].gameObject.SetActive(false);
     }
 
 	public void IncrementActiveCamera() {
-		// The bound 7 is fixed and is not taken from RACING_Racers.Length.
+		// The bound 7 is fixed and is not taken from racers.Length.
 		SetActiveCamera(Mathf.Min(7, racerIndex + 1));
 	}
 
@@ -395,7 +395,7 @@ public class RACING_CameraSelector : AK_CameraManager {
 	/// the bet through SetHorse(0).
 	/// </summary>
 	public void SetActiveCamera(int index) {
-		if (index < 0 || index >= RACING_Racers.Length 
+		if (index < 0 || index >= racers.Length 
 			|| racerIndex == index || inTransition || isInTurn || inCrash) {
             return;
         }

@@ -15,7 +15,7 @@ public class RACING_MainGame : MonoBehaviour
          Outcome
      };
 
-    public GameObject RACING_Racers;
+    public GameObject racers;
 
     public GameObject startGate;
 
@@ -143,9 +143,9 @@ public class RACING_MainGame : MonoBehaviour
         yield return new WaitForSeconds(0.2f);
 
         // Reaches every RACING_Racer under this object through its public Go method.
-        RACING_Racers.BroadcastMessage("Go");
+        racers.BroadcastMessage("Go");
 
-        RACING_Racers.GetComponent<AudioSource>().enabled = true;
+        racers.GetComponent<AudioSource>().enabled = true;
         guiController.rootWhipPanel.SetActive(true);
 
         yield return new WaitForSeconds(0.1f);
@@ -169,7 +169,7 @@ public class RACING_MainGame : MonoBehaviour
     {
         gunShotSFX.Play();
 
-        RACING_Racers.GetComponent<RACING_CameraSelector>().canWhip = true;
+        racers.GetComponent<RACING_CameraSelector>().canWhip = true;
 
         guiController.ShowHUDMarkers();
         vocalController.PlayVocals(0, 1);
