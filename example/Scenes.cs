@@ -462,7 +462,7 @@ public static class Scenes
         cameras.endScorePos.position = new Vector3(0, 6, 45);
 
         betting.guiController = gui;
-        betting.RACING_RacerButtons = racerButtons;
+        betting.racerButtons = racerButtons;
         betting.payoutRatios = new float[] { 1f, 0.5f, 0.1f, 0, 0, 0, 0, 0 };
         betting.boostSFX = Sound(Obj("Boost SFX"), "boost");
         betting.bonusPoolText = Label("Boost Pool", rootWhip);

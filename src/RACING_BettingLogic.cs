@@ -23,10 +23,10 @@ public class RACING_BettingLogic : MonoBehaviour {
 	}
 	public Text bonusPoolText;
 
-	private int _RACING_RacerBetOn = 0;
-	public int RACING_RacerBetOn {
-		get { return _RACING_RacerBetOn; }
-		set { _RACING_RacerBetOn = value; }
+	private int _racerBetOn = 0;
+	public int racerBetOn {
+		get { return _racerBetOn; }
+		set { _racerBetOn = value; }
 	}
 
 	public int payoffAmount = 0;
@@ -44,7 +44,7 @@ public class RACING_BettingLogic : MonoBehaviour {
 
 
 
-	public GameObject[] RACING_RacerButtons;
+	public GameObject[] racerButtons;
 	public GameObject rootWhip;
 
 	public GameObject[] payoffValues;
@@ -110,30 +110,30 @@ public class RACING_BettingLogic : MonoBehaviour {
 	public void DecrementHorse () {
 
 		// Clamped to racer indices 0 to 7; only the camera changes, the backed racer does not.
-		RACING_CameraSelector.instance.SetActiveCamera( Mathf.Max(RACING_RacerBetOn - 1,0));
+		RACING_CameraSelector.instance.SetActiveCamera( Mathf.Max(racerBetOn - 1,0));
 
 
 	}
 
 	public void IncrementHorse(){
 
-		RACING_CameraSelector.instance.SetActiveCamera( Mathf.Min(RACING_RacerBetOn + 1,7));
+		RACING_CameraSelector.instance.SetActiveCamera( Mathf.Min(racerBetOn + 1,7));
 
 	}
 
 	public void SetHorse (int index) {
 
-		RACING_RacerBetOn = index;
-		for (int i=0; i < RACING_RacerButtons.Length; i++) {
+		racerBetOn = index;
+		for (int i=0; i < racerButtons.Length; i++) {
 
-			if(i != RACING_RacerBetOn){
-				RACING_RacerButtons[i].transform.GetChild(1).gameObject.SetActive(false);
-				RACING_RacerButtons[i].transform.GetChild(2).gameObject.SetActive(false);
-				RACING_RacerButtons[i].transform.GetChild(3).gameObject.SetActive(false);
+			if(i != racerBetOn){
+				racerButtons[i].transform.GetChild(1).gameObject.SetActive(false);
+				racerButtons[i].transform.GetChild(2).gameObject.SetActive(false);
+				racerButtons[i].transform.GetChild(3).gameObject.SetActive(false);
 			}else{
-				RACING_RacerButtons[i].transform.GetChild(1).gameObject.SetActive(true);
-				RACING_RacerButtons[i].transform.GetChild(2).gameObject.SetActive(true);
-				RACING_RacerButtons[i].transform.GetChild(3).gameObject.SetActive(true);
+				racerButtons[i].transform.GetChild(1).gameObject.SetActive(true);
+				racerButtons[i].transform.GetChild(2).gameObject.SetActive(true);
+				racerButtons[i].transform.GetChild(3).gameObject.SetActive(true);
 			}
 		}
 	}
@@ -175,7 +175,7 @@ public class RACING_BettingLogic : MonoBehaviour {
 		for (int i=0; i < results.Count; i++) {
 
 			PlayerPrefs.SetInt("Result" + (i+1),results[i]);
-			// Matched against the camera's racer index, not RACING_RacerBetOn.
+			// Matched against the camera's racer index, not racerBetOn.
 			if(results[i] == RACING_CameraSelector.instance.racerIndex)
 			{
                 // Earnings, the win, place and show tallies, the save and the bank payout are
@@ -290,7 +290,7 @@ public class RACING_BettingLogic : MonoBehaviour {
 
 
 		// Needs a RACING_CameraSelector on this same object.
-		GameObject payOffObjectLocation = gameObject.GetComponent<RACING_CameraSelector> ().racers [RACING_RacerBetOn];
+		GameObject payOffObjectLocation = gameObject.GetComponent<RACING_CameraSelector> ().racers [racerBetOn];
 		
 		GameObject newPayoff = Instantiate (payoffValues [payoff],payOffObjectLocation.transform.position,Quaternion.identity) as GameObject;
 		
