@@ -171,7 +171,7 @@ public static class Scenes
         GameObject select = Obj("Racer Select");
         RacerSelectScreen racers = select.AddComponent<RacerSelectScreen>();
         RACING_TrackSelect tracks = select.AddComponent<RACING_TrackSelect>();
-        racers.racing_trackSelect = tracks;
+        racers.trackSelect = tracks;
         racers.horsePos = horsePos;
         racers.names = new string[] { Roster[0], Roster[1], Roster[2], Roster[3] };
         racers.horseCosts = new int[] { 0, 500, 2000, 5000 };
@@ -507,9 +507,9 @@ public static class Scenes
             RACING_UIRacerFollow marker = Img("Marker " + i, hud).gameObject.AddComponent<ScaleZoom>().gameObject.AddComponent<RACING_UIRacerFollow>();
             marker.GetComponent<ScaleZoom>().rectTrans = marker.GetComponent<RectTransform>();
             marker.index = i;
-            marker.RACING_Racer = racerObject;
+            marker.racer = racerObject;
             marker.gameCamera = camera;
-            Img("Minimap " + i, minimap).gameObject.AddComponent<RACING_RacerFollower>().RACING_RacerToFollow = racerObject.transform;
+            Img("Minimap " + i, minimap).gameObject.AddComponent<RACING_RacerFollower>().racerToFollow = racerObject.transform;
         }
 
         // The finish line on the home straight, armed after the second bend.

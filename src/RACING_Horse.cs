@@ -8,7 +8,7 @@ public class RACING_Horse : MonoBehaviour
 {
     public float runSpeed;
     public float baseSpeed;
-    private float RACING_RacerScale = 1.4f;
+    private float racerScale = 1.4f;
     public AirplanePath path;
     public new Animation animation;
     public WhipFeedbackLerp whipFeedbackLerp;
@@ -27,7 +27,7 @@ public class RACING_Horse : MonoBehaviour
 
     private void Start()
     {
-        transform.FindChild("RootModel").FindChild("ArabianHorseJockey").localScale = Vector3.one * RACING_RacerScale;
+        transform.FindChild("RootModel").FindChild("ArabianHorseJockey").localScale = Vector3.one * racerScale;
         dust = GetComponentInChildren<ParticleSystem>();
         dust.gameObject.SetActive(false);
         path.speed = 0;

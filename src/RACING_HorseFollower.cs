@@ -3,7 +3,7 @@ using System.Collections;
 
 public class RACING_HorseFollower : MonoBehaviour {
 
-    public Transform RACING_RacerToFollow;
+    public Transform racerToFollow;
 
     public void Start()
     {
@@ -17,7 +17,7 @@ public class RACING_HorseFollower : MonoBehaviour {
         {
             // Maps the racer's world z and x onto the minimap's local x and y with fixed scale and
             // offset. For example, z 100 and x 40 give (100, 0).
-            transform.localPosition = new Vector3(RACING_RacerToFollow.position.z * .45f + 55, RACING_RacerToFollow.position.x * .5f - 20, 0);
+            transform.localPosition = new Vector3(racerToFollow.position.z * .45f + 55, racerToFollow.position.x * .5f - 20, 0);
             yield return wait;
         }
     }

@@ -27,7 +27,7 @@ public class RACING_Racer : MonoBehaviour
 
     public float [] sequentialSymbolMultiplier;
 
-    private float RACING_RacerScale = 1.4f;
+    private float racerScale = 1.4f;
     
     public Animator controller;
 
@@ -129,7 +129,7 @@ public class RACING_Racer : MonoBehaviour
                 horseMesh.material = horseMaterials[PlayerPrefs.GetInt("HorseIndex")];             
         }
 
-        parentNode.localScale = Vector3.one * RACING_RacerScale;
+        parentNode.localScale = Vector3.one * racerScale;
 
         // Takes the first child ParticleSystem as the dust effect, so the dust emitter must come
         // first in the hierarchy.
@@ -223,7 +223,7 @@ public class RACING_Racer : MonoBehaviour
         hoofprintDecal = (GameObject) Resources.Load("HoofprintDecal");
     }
 
-    public void SetActiveRACING_Racer(bool isActive)
+    public void SetActiveRacer(bool isActive)
     {
         isActiveRacer = isActive;
     }

@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class RACING_RacerFollower : MonoBehaviour
 {
-    public Transform RACING_RacerToFollow;
+    public Transform racerToFollow;
 
     public void Start ()
     { 
@@ -24,7 +24,7 @@ public class RACING_RacerFollower : MonoBehaviour
         {
             // World z maps to UI x and world x to UI y; the scales and offsets are tuned to this
             // track's layout.
-            transform.localPosition = new Vector3(RACING_RacerToFollow.position.z * 0.45f + 55, RACING_RacerToFollow.position.x * 0.5f - 20f, 0);
+            transform.localPosition = new Vector3(racerToFollow.position.z * 0.45f + 55, racerToFollow.position.x * 0.5f - 20f, 0);
             yield return wait;
         }
     }

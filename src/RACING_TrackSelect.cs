@@ -192,7 +192,7 @@ public class RACING_TrackSelect : MonoBehaviour
              // nothing is saved.
              if (!RACING_EconomyController.instance.SpendCarrots(race1Cost))
              {
-                gameObject.GetComponent<RacerSelectScreen>().racing_trackSelect.ClosePanel();
+                gameObject.GetComponent<RacerSelectScreen>().trackSelect.ClosePanel();
                 selectFX.PlayOneShot(failureClip);
                 return;
             }
@@ -222,7 +222,7 @@ public class RACING_TrackSelect : MonoBehaviour
         {
             if (!RACING_EconomyController.instance.SpendCarrots(race2Cost))
             {
-                gameObject.GetComponent<RacerSelectScreen>().racing_trackSelect.ClosePanel();
+                gameObject.GetComponent<RacerSelectScreen>().trackSelect.ClosePanel();
                 selectFX.PlayOneShot(failureClip);
                 return;
             }
@@ -250,7 +250,7 @@ public class RACING_TrackSelect : MonoBehaviour
         {
             if (!RACING_EconomyController.instance.SpendCarrots(race3Cost))
             {
-                gameObject.GetComponent<RacerSelectScreen>().racing_trackSelect.ClosePanel();
+                gameObject.GetComponent<RacerSelectScreen>().trackSelect.ClosePanel();
                 selectFX.PlayOneShot(failureClip);
                 return;
             }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class RACING_UIHorseFollow : MonoBehaviour
 {	
-	public GameObject RACING_Racer;
+	public GameObject racer;
 
 	private void Start()
 	{
@@ -25,7 +25,7 @@ public class RACING_UIHorseFollow : MonoBehaviour
 		{
 			// Averages the current position with the racer's screen point each frame, so the label
 			// eases halfway toward its target rather than jumping.
-			transform.position = (transform.position + Camera.main.WorldToScreenPoint (RACING_Racer.transform.position + new Vector3(0, 5))) / 2;
+			transform.position = (transform.position + Camera.main.WorldToScreenPoint (racer.transform.position + new Vector3(0, 5))) / 2;
 			// Clamps to 15 pixels from each side edge and keeps the label no lower than 200 pixels
 			// below mid-screen.
 			transform.position = new Vector3(Mathf.Max(15, Mathf.Min(transform.position.x, Screen.width - 15)),

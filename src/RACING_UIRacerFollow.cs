@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public class RACING_UIRacerFollow : MonoBehaviour
 {	
 	public int index;
-	public GameObject RACING_Racer;
+	public GameObject racer;
 	public Camera gameCamera;
 	RectTransform thisRect;
 	RectTransform canvasRect;
@@ -28,9 +28,9 @@ public class RACING_UIRacerFollow : MonoBehaviour
 
 	void Update()
 	{
-		if(isActiveAndEnabled && RACING_Racer != null && RACING_Racer.active)
+		if(isActiveAndEnabled && racer != null && racer.active)
 		{
-			Vector3 viewportPoint = Camera.main.WorldToViewportPoint(RACING_Racer.transform.position + Vector3.up * 5);
+			Vector3 viewportPoint = Camera.main.WorldToViewportPoint(racer.transform.position + Vector3.up * 5);
 			// A point behind the camera has z <= 0; setting x and y to 3 pushes the label far
 			// off-canvas instead of mirroring it on screen.
 			if (viewportPoint.z <= 0) {
@@ -57,7 +57,7 @@ public class RACING_UIRacerFollow : MonoBehaviour
 		
 		while(true)
 		{
-			Vector3 newPos = (transform.position + Camera.main.WorldToScreenPoint (RACING_Racer.transform.position + new Vector3(0, 4))) / 2;
+			Vector3 newPos = (transform.position + Camera.main.WorldToScreenPoint (racer.transform.position + new Vector3(0, 4))) / 2;
 			transform.position = new Vector3(Mathf.Max(15, Mathf.Min(newPos.x, Screen.width - 15)),
 												Mathf.Max(Screen.height / 2 - 200, Mathf.Min(newPos.y, Screen.height)), 0);
 			yield return wait;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class RacerSelectScreen : MonoBehaviour
 {	
-	public RACING_TrackSelect racing_trackSelect;
+	public RACING_TrackSelect trackSelect;
     public int horseSelected = -1;	
 	Vector3 startPos;
 	public Transform[] horsePos;
@@ -146,7 +146,7 @@ public class RacerSelectScreen : MonoBehaviour
         }
         else
         {
-            racing_trackSelect.OpenPanel();
+            trackSelect.OpenPanel();
         }
     }
 
