@@ -11,7 +11,7 @@ public class LerpCash : MonoBehaviour {
 	public void Start () {
 		// Invoke takes the method by name, so renaming StartLerp silently stops the effect;
 		// delayTime is in whole seconds.
-		Invoke("StartLerp", (float)delayTime);
+		Invoke("StartLerp", delayTime);
 	}
 
 	public void StartLerp () {

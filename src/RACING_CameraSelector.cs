@@ -211,7 +211,7 @@ public class RACING_CameraSelector : AK_CameraManager {
                 	racers[lastIndex].transform.position, 
                 	racers[racerIndex].transform.position, 
                 	(transitionProgress * transitionProgress)) +
-                	Vector3.up * (float)verticalOffset);
+                	Vector3.up * verticalOffset);
                 // Jumps to a random offset at most once per transitionTime seconds, never in a
                 // turn or after the race is done.
                 if (!isInTurn && !RACING_EventController.instance.raceDone && Time.time - lastTransition > transitionTime) {

@@ -100,7 +100,7 @@ public class RACING_RollReel : MonoBehaviour
                     randomValueOne++;
                     randomValueOne %= RACING_CameraSelector.instance.Racer.Length;
                 }
-                childOne.sprite = badRoll[(int)randomValueOne];
+                childOne.sprite = badRoll[randomValueOne];
 
                 int randomValuetwo = Random.Range(0, RACING_CameraSelector.instance.Racer.Length);
                 if (randomValuetwo == RACING_CameraSelector.instance.racerIndex)
@@ -108,7 +108,7 @@ public class RACING_RollReel : MonoBehaviour
                     randomValuetwo++;
                     randomValuetwo %= RACING_CameraSelector.instance.Racer.Length;
                 }
-                childTwo.sprite = badRoll[(int)randomValuetwo];
+                childTwo.sprite = badRoll[randomValuetwo];
             }
             else
             {
@@ -166,7 +166,7 @@ public class RACING_RollReel : MonoBehaviour
                 }
                 else
                 {
-                    gameObject.GetComponent<Image>().sprite = badRoll[(int)result];
+                    gameObject.GetComponent<Image>().sprite = badRoll[result];
                 }
             }
             else
