@@ -153,11 +153,10 @@ public class RACING_EconomyController : MonoBehaviour {
         carrotBonusNotification.useSound = true;
         carrotBonusNotification.useVibration = true;
         carrotBonusNotification.send();
-        string name = "Bonus Carrots";
         Dictionary<string, object> dict = new Dictionary<string, object>();
         dict.Add("Amount", bonusAmount);
         
-        RACING_AnalyticsController.LogAnalyticsEvent(name, dict);
+        RACING_AnalyticsController.LogAnalyticsEvent("Bonus Carrots", dict);
     }
 
     public void ShowConfirmationPanel(int amount) {

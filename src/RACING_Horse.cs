@@ -84,8 +84,6 @@ public class RACING_Horse : MonoBehaviour
 
             GameObject guiCanvas = FindObjectOfType<Canvas>().gameObject;
 
-            List<int> reelNums = new List<int>();
-
             for (int p = 0; p < 5; p++)
             {
                 reelRoot.GetChild(p).GetChild(0).GetComponent<RACING_RollReel>().StartRoll(Random.Range(0, 8));

@@ -503,7 +503,7 @@ public class RACING_Racer : MonoBehaviour
 
     public void SpawnHoofPrints()
     {
-        GameObject newDecal = (GameObject) Instantiate(hoofprintDecal, animation.transform.position + Vector3.up * 0.1f, Quaternion.EulerAngles(90 * Mathf.Deg2Rad, 0, 0));
+        Instantiate(hoofprintDecal, animation.transform.position + Vector3.up * 0.1f, Quaternion.EulerAngles(90 * Mathf.Deg2Rad, 0, 0));
     }
 
     IEnumerator PeriodicallySpawnHoofprints()

@@ -18,8 +18,6 @@ public class RACING_RacerFollower : MonoBehaviour
     {
         WaitForEndOfFrame wait = new WaitForEndOfFrame();
 
-        RectTransform canvasRect = transform.root.GetComponent<RectTransform>();
-
         while (true)
         {
             // World z maps to UI x and world x to UI y; the scales and offsets are tuned to this

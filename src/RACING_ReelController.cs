@@ -83,10 +83,6 @@ public class RACING_ReelController : MonoBehaviour
     private static RACING_ReelController _instance;
 	bool canSpawnParticles = true;
 
-	public RACING_ReelController()
-	{
-	}
-
 	/// <summary>
 	/// Set in Start, so it is null until this object has started.
 	/// </summary>

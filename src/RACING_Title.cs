@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class RACING_Title : MonoBehaviour
 {
-	public RACING_Title()
-	{
-	}
-
 	public void Start()
 	{
         // Title stays up for two seconds before RacerSelect loads.

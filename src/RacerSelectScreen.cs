@@ -88,11 +88,10 @@ public class RacerSelectScreen : MonoBehaviour
         cashLerp.SetTargetText("-" + horseCosts[horseSelected].ToString("C0"));
         cashLerp.FadeUp();
 
-        string eventName = "Horse Purchased";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("Horse ID", horseSelected);
         parameters.Add("Horse Cost", horseCosts[horseSelected]);
-        RACING_AnalyticsController.LogAnalyticsEvent(eventName, parameters);
+        RACING_AnalyticsController.LogAnalyticsEvent("Horse Purchased", parameters);
     }
     /// <summary>
     /// Picks horse 0 and stores it as the current horse before the affordability check, so the
@@ -112,11 +111,10 @@ public class RacerSelectScreen : MonoBehaviour
         bankAmountText.text = PlayerPrefs.GetInt("BankAmount").ToString("C0");
         PlayerPrefs.SetInt("OwnHorse" + horseSelected, 1);
 
-        string eventName = "Horse Purchased";
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("Horse ID", horseSelected);
         parameters.Add("Horse Cost", horseCosts[horseSelected]);
-        RACING_AnalyticsController.LogAnalyticsEvent(eventName, parameters);
+        RACING_AnalyticsController.LogAnalyticsEvent("Horse Purchased", parameters);
     }
 
     public void SelectRacer () 
